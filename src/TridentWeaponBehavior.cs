@@ -6,6 +6,7 @@ using Unity.Transforms;
 using UnityEngine;
 using VContainer;
 using Vector3 = UnityEngine.Vector3;
+using Random = UnityEngine.Random;
 
 namespace NORDEVEX
 {

@@ -1,0 +1,31 @@
+namespace NORDEVEX
+{
+    public enum AttackBehaviorID
+    {
+        AttackTrigger,
+        CanActivate,
+        CustomActionTimerScale,
+        CustomAnchoringSpeedSimulation,
+        CustomAttackTrans,
+        CustomBlender,
+        CustomCooldown,
+        CustomDefaultScale,
+        CustomFocusNearestPlayerChance,
+        CustomProjectileEntity,
+        CustomRotation,
+        CustomTimingDurationByAttackCount,
+        CustomWeaponRange,
+        HandlePositionAttack,
+        NotRotateOnAction,
+        PlayCustomAttackSound,
+        PostProcessAttackComponent,
+        PostProcessProjectileComponent,
+        ProcOnHit,
+        SetTrackingEntity,
+        SetTrackingSequence,
+        SpawnProjectile,
+        UpdateLiveAimTarget,
+        UpdateWeaponTransOnCurve,
+        UseAttackCompFromBehavior
+    }
+}

@@ -1,0 +1,10 @@
+namespace NORDEVEX
+{
+    public enum AttackPattern
+    {
+        Thrust,
+        Slash,
+        Punch,
+        ThrustSlashAlternative
+    }
+}

@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum AttackState
+    {
+        Anticipate,
+        Attack,
+        Finish
+    }
+}

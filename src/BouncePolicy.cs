@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum BouncePolicy
+    {
+        Fixed,
+        Chance,
+        ChanceToChainBounces
+    }
+}

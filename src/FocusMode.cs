@@ -1,0 +1,8 @@
+namespace NORDEVEX
+{
+    public enum FocusMode
+    {
+        None,
+        NearestLastTarget
+    }
+}

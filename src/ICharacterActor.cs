@@ -1,0 +1,6 @@
+namespace NORDEVEX
+{
+    public interface ICharacterActor
+    {
+    }
+}

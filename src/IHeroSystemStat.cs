@@ -1,0 +1,7 @@
+namespace NORDEVEX
+{
+    public interface IHeroSystemStat
+    {
+        bool IsHeroDead { get; }
+    }
+}

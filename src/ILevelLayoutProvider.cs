@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace NORDEVEX
+{
+    public interface ILevelLayoutProvider
+    {
+        bool IsWithinLevelLayout(Vector3 position);
+    }
+}

@@ -1,0 +1,7 @@
+namespace NORDEVEX
+{
+    public interface IWeaponTrailInfoProvider
+    {
+        WeaponTrailInfo GetTrailInfo();
+    }
+}

@@ -1,0 +1,14 @@
+namespace NORDEVEX
+{
+    public enum ImpactType
+    {
+        None,
+        Normal,
+        Projectile,
+        Bullet,
+        BulletPassthrough,
+        Pierce,
+        ExplosionAttack,
+        Trigger
+    }
+}

@@ -1,0 +1,11 @@
+namespace NORDEVEX
+{
+    public enum InterporlationEases
+    {
+        Linear,
+        InQuad,
+        OutQuad,
+        InOutQuad,
+        OutBack
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace NORDEVEX
+{
+    [Serializable]
+    public class ItemPowerUp
+    {
+        public ItemStatID itemStatID;
+        public float value;
+    }
+}

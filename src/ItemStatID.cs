@@ -1,0 +1,34 @@
+namespace NORDEVEX
+{
+    public enum ItemStatID
+    {
+        Damage,
+        SecondDamage,
+        AttackSpeed,
+        SecondaryAttackSpeed,
+        Range,
+        Knockback,
+        CritChance,
+        CritModifier,
+        LifeSteal,
+        PierceDamageReduction,
+        AreaOfEffect,
+        TargetFindingDelay,
+        PROC_CHANCE,
+        PROC_DURATION,
+        Pierce,
+        Bounces,
+        ChanceBounces,
+        Projectiles,
+        ChanceProjectiles,
+        ChanceProjsOnProc,
+        SplitShot,
+        Amount,
+        Especial,
+        KILL_MORE,
+        LAMB_DEBUFF_ON_HIT,
+        SUMMON_POISON_ON_HIT,
+        EXTRA_LIFE_STEAL_BY_MONSTERS_DEAD,
+        ITEM_STAT_ID_GOLD_DROP_KILL_BONUS
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace NORDEVEX
+{
+    [Serializable]
+    public class ItemTag
+    {
+        public int value;
+        public string name;
+    }
+}

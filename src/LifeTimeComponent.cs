@@ -1,0 +1,11 @@
+using Unity.Entities;
+
+namespace NORDEVEX
+{
+    public struct LifeTimeComponent : IComponentData
+    {
+        public float lifetime;
+        public float totalLifetime;
+        public bool keepAlive;
+    }
+}

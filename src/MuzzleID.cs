@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum MuzzleID
+    {
+        None,
+        Arrow,
+        Bullet
+    }
+}

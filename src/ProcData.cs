@@ -1,0 +1,12 @@
+namespace NORDEVEX
+{
+    public struct ProcData
+    {
+        public bool useProcHandler;
+        public StatusEffectID statusEffectID;
+        public float chance;
+        public float duration;
+        public float value;
+        public int indicatorParameter;
+    }
+}

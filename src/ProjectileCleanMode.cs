@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum ProjectileCleanMode
+    {
+        Default,
+        DisableCaculateBaseOnTeleport,
+        OnlyDiscardAttackEntity
+    }
+}

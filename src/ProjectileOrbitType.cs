@@ -1,0 +1,10 @@
+namespace NORDEVEX
+{
+    public enum ProjectileOrbitType
+    {
+        Straight,
+        CurveObject,
+        Boomerang,
+        CircularPath
+    }
+}

@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum ProjectileParticleKeepTrail
+    {
+        Default,
+        KeepTrail,
+        DontKeepTrail
+    }
+}

@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum RangedAttackPattern
+    {
+        NormalShot,
+        BurstShot,
+        Thrown
+    }
+}

@@ -1,0 +1,11 @@
+namespace NORDEVEX
+{
+    public enum Rarity
+    {
+        Common,
+        Uncommon,
+        Rare,
+        Epic,
+        Legendary
+    }
+}

@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum ShakeType
+    {
+        None,
+        Light,
+        Heavy
+    }
+}

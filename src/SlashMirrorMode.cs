@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum SlashMirrorMode
+    {
+        None,
+        Alternative,
+        Random
+    }
+}

@@ -1,0 +1,8 @@
+namespace NORDEVEX
+{
+    public enum StringControlType
+    {
+        None,
+        Animator
+    }
+}

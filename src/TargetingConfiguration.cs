@@ -1,0 +1,11 @@
+using System;
+
+namespace NORDEVEX
+{
+    [Serializable]
+    public class TargetingConfiguration
+    {
+        public bool enableYPinning;
+        public float pinYPosition;
+    }
+}

@@ -1,0 +1,9 @@
+namespace NORDEVEX
+{
+    public enum TrailPattern
+    {
+        Default,
+        Slash,
+        Thrust
+    }
+}

@@ -1,0 +1,49 @@
+// Stand-in for Unity Physics (Unity.Physics): only what this project calls.
+using System.Runtime.InteropServices;
+using Unity.Entities;
+using Unity.Mathematics;
+
+namespace Unity.Physics
+{
+    public struct BoxGeometry
+    {
+        public float3 Center;
+        public quaternion Orientation;
+        public float3 Size;
+        public float BevelRadius;
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct BoxCollider
+    {
+        internal ColliderHeader m_Header;
+        BoxGeometry m_Geometry;
+
+        public ColliderType Type => m_Header.Type;
+
+        public CollisionFilter Filter
+        {
+            get => m_Header.Filter;
+            set => m_Header.Filter = value;
+        }
+
+        public BoxGeometry Geometry
+        {
+            get => m_Geometry;
+            set
+            {
+                ColliderHeader.CheckOrientation(value.Orientation);
+                m_Geometry = value;
+            }
+        }
+
+        public static BlobAssetReference<Collider> Create(BoxGeometry geometry) => Create(geometry, CollisionFilter.Default);
+
+        public static BlobAssetReference<Collider> Create(BoxGeometry geometry, CollisionFilter filter)
+        {
+            var collider = new BoxCollider { m_Header = new ColliderHeader { Type = ColliderType.Box, Filter = filter } };
+            collider.Geometry = geometry;
+            return ColliderHeader.Allocate(collider);
+        }
+    }
+}

@@ -1,0 +1,95 @@
+// Stand-in for Unity Physics (Unity.Physics): only what this project calls.
+using Unity.Collections;
+using Unity.Entities;
+using Unity.Mathematics;
+
+namespace Unity.Physics
+{
+    public struct RigidBody
+    {
+        public BlobAssetReference<Collider> Collider;
+        public RigidTransform WorldFromBody;
+        public Entity Entity;
+    }
+
+    public struct PhysicsWorld
+    {
+        public CollisionWorld CollisionWorld;
+
+        public NativeArray<RigidBody> Bodies => CollisionWorld.Bodies;
+        public int NumBodies => CollisionWorld.NumBodies;
+    }
+
+    public struct CollisionWorld
+    {
+        NativeArray<RigidBody> m_Bodies;
+
+        internal CollisionWorld(NativeArray<RigidBody> bodies) => m_Bodies = bodies;
+
+        public NativeArray<RigidBody> Bodies => m_Bodies;
+        public int NumBodies => m_Bodies.IsCreated ? m_Bodies.Length : 0;
+
+        /// <summary>The closest body the segment Start..End enters, among those the filters allow.</summary>
+        public unsafe bool CastRay(RaycastInput input, out RaycastHit closestHit)
+        {
+            closestHit = default;
+            bool found = false;
+            for (int i = 0; i < NumBodies; i++)
+            {
+                var body = m_Bodies[i];
+                var collider = (Collider*)body.Collider.GetUnsafePtr();
+                if (collider == null || !CollisionFilter.IsCollisionEnabled(input.Filter, collider->Filter)) continue;
+                var shape = ConvexShape.FromCollider(collider, body.WorldFromBody);
+                if (!shape.Raycast(input.Start, input.End, out var fraction, out var normal)) continue;
+                if (found && fraction >= closestHit.Fraction) continue;
+                found = true;
+                closestHit = new RaycastHit
+                {
+                    Fraction = fraction,
+                    Position = input.Start + (input.End - input.Start) * fraction,
+                    SurfaceNormal = normal,
+                    RigidBodyIndex = i,
+                    Entity = body.Entity
+                };
+            }
+            return found;
+        }
+
+        /// <summary>Every body within MaxDistance of the input collider (MaxDistance 0: the bodies it overlaps).</summary>
+        public unsafe bool CalculateDistance(ColliderDistanceInput input, ref NativeList<DistanceHit> allHits)
+        {
+            var query = ConvexShape.FromCollider(input.Collider, input.Transform);
+            bool found = false;
+            for (int i = 0; i < NumBodies; i++)
+            {
+                var body = m_Bodies[i];
+                var collider = (Collider*)body.Collider.GetUnsafePtr();
+                if (collider == null || !CollisionFilter.IsCollisionEnabled(input.Collider->Filter, collider->Filter)) continue;
+                var shape = ConvexShape.FromCollider(collider, body.WorldFromBody);
+                if (!ConvexShape.Overlap(query, shape, input.MaxDistance)) continue;
+                float distance = 0f;
+                if (input.MaxDistance > 0f && !ConvexShape.Overlap(query, shape, 0f))
+                {
+                    // Smallest growth of the body that still touches the query shape.
+                    float low = 0f;
+                    distance = input.MaxDistance;
+                    for (int step = 0; step < 24; step++)
+                    {
+                        float mid = (low + distance) * 0.5f;
+                        if (ConvexShape.Overlap(query, shape, mid)) distance = mid;
+                        else low = mid;
+                    }
+                }
+                found = true;
+                allHits.Add(new DistanceHit
+                {
+                    Distance = distance,
+                    Position = shape.Support(query.Origin - shape.Origin, 0f),
+                    RigidBodyIndex = i,
+                    Entity = body.Entity
+                });
+            }
+            return found;
+        }
+    }
+}

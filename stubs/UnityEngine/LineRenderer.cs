@@ -1,0 +1,40 @@
+// Stand-in for the Unity engine (UnityEngine): only what this project calls.
+using System;
+
+namespace UnityEngine
+{
+    // Keeps its points; a point that changes logs one line.
+    public sealed class LineRenderer : Renderer
+    {
+        [SerializeField] private Vector3[] m_positions = { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f) };
+        [SerializeField] private bool m_useWorldSpace = true;
+        [SerializeField] private float m_widthMultiplier = 1f;
+        [SerializeField] private float m_startWidth = 1f;
+        [SerializeField] private float m_endWidth = 1f;
+
+        public bool useWorldSpace { get => m_useWorldSpace; set => m_useWorldSpace = value; }
+        public float widthMultiplier { get => m_widthMultiplier; set => m_widthMultiplier = value; }
+        public float startWidth { get => m_startWidth; set => m_startWidth = value; }
+        public float endWidth { get => m_endWidth; set => m_endWidth = value; }
+
+        public int positionCount
+        {
+            get => m_positions.Length;
+            set => Array.Resize(ref m_positions, Math.Max(0, value));
+        }
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index < 0 || index >= m_positions.Length)
+            {
+                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+                return;
+            }
+            if (m_positions[index].Equals(position)) return;
+            m_positions[index] = position;
+            Debug.Log("line " + name + ": point " + index + " = " + position);
+        }
+
+        public Vector3 GetPosition(int index) => m_positions[index];
+    }
+}

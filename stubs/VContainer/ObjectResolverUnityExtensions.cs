@@ -1,0 +1,67 @@
+// Stand-in for VContainer (VContainer, VContainer.Unity): only what this project calls.
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace VContainer.Unity
+{
+    public static class ObjectResolverUnityExtensions
+    {
+        // Every MonoBehaviour of the object and its children, active or not.
+        public static void InjectGameObject(this IObjectResolver resolver, GameObject gameObject)
+        {
+            foreach (var behaviour in gameObject.GetComponentsInChildren<MonoBehaviour>(true))
+                resolver.Inject(behaviour);
+        }
+
+        public static T Instantiate<T>(this IObjectResolver resolver, T prefab) where T : Component
+        {
+            return Spawn(resolver, prefab.gameObject, () => Object.Instantiate(prefab), c => c.gameObject);
+        }
+
+        public static T Instantiate<T>(this IObjectResolver resolver, T prefab, Transform parent, bool worldPositionStays = false) where T : Component
+        {
+            return Spawn(resolver, prefab.gameObject, () => Object.Instantiate(prefab, parent, worldPositionStays), c => c.gameObject);
+        }
+
+        public static T Instantiate<T>(this IObjectResolver resolver, T prefab, Vector3 position, Quaternion rotation) where T : Component
+        {
+            return Spawn(resolver, prefab.gameObject, () => Object.Instantiate(prefab, position, rotation), c => c.gameObject);
+        }
+
+        public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab)
+        {
+            return Spawn(resolver, prefab, () => Object.Instantiate(prefab), g => g);
+        }
+
+        public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab, Transform parent, bool worldPositionStays = false)
+        {
+            return Spawn(resolver, prefab, () => Object.Instantiate(prefab, parent, worldPositionStays), g => g);
+        }
+
+        public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab, Vector3 position, Quaternion rotation)
+        {
+            return Spawn(resolver, prefab, () => Object.Instantiate(prefab, position, rotation), g => g);
+        }
+
+        // The prefab is deactivated while cloning so the clone is injected before its Awake runs.
+        private static T Spawn<T>(IObjectResolver resolver, GameObject prefab, Func<T> instantiate, Func<T, GameObject> objectOf)
+        {
+            bool wasActive = prefab.activeSelf;
+            if (wasActive) prefab.SetActive(false);
+            T clone;
+            try
+            {
+                clone = instantiate();
+            }
+            finally
+            {
+                if (wasActive) prefab.SetActive(true);
+            }
+            var cloneObject = objectOf(clone);
+            resolver.InjectGameObject(cloneObject);
+            if (wasActive) cloneObject.SetActive(true);
+            return clone;
+        }
+    }
+}
