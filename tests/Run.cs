@@ -16,7 +16,7 @@ using Xunit;
 /// </summary>
 public sealed class Run : IDisposable
 {
-    private readonly TextWriter _console = Console.Out;
+    private static readonly TextWriter Console0 = Console.Out;
     private readonly StringWriter _log = new StringWriter();
 
     public GameLoop Loop { get; }
@@ -119,6 +119,6 @@ public sealed class Run : IDisposable
 
     public void Dispose()
     {
-        Console.SetOut(_console);
+        Console.SetOut(Console0);
     }
 }
