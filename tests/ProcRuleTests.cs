@@ -13,7 +13,7 @@ public class ProcRuleTests
             Run.Fields(j, "CrossbowWeapon", "StandardRangedWeapon")["procConfiguration"] = JsonNode.Parse(procConfiguration);
             more?.Invoke(j);
         }).Seconds(0.04f);
-        return Run.One<StandardRangedWeapon>();
+        return Run.Weapon<StandardRangedWeapon>(101);
     }
 
     private static AttackComponent Configure(StandardRangedWeapon weapon)
@@ -60,7 +60,7 @@ public class ProcRuleTests
     {
         using var run = new Run("crossbow");
         run.Seconds(0.04f);
-        var weapon = Run.One<StandardRangedWeapon>();
+        var weapon = Run.Weapon<StandardRangedWeapon>(101);
         var item = weapon.InstancedItem;
         Assert.Equal(StatusEffectID.None, weapon.GetAdditionProcData().statusEffectID);
 

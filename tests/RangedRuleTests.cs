@@ -13,7 +13,7 @@ public class RangedRuleTests
     private static StandardRangedWeapon Start(Run run)
     {
         run.Seconds(0.04f);
-        return Run.One<StandardRangedWeapon>();
+        return Run.Weapon<StandardRangedWeapon>(101);
     }
 
     private static JsonObject Weapon(JsonNode j) => Run.Fields(j, "CrossbowWeapon", "StandardRangedWeapon");

@@ -103,6 +103,10 @@ public sealed class Run : IDisposable
 
     public static T One<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Single();
 
+    /// <summary>The equipped weapon of the item with that instance id.</summary>
+    public static T Weapon<T>(int instanceID) where T : ItemPlayerBase =>
+        UnityEngine.Object.FindObjectsOfType<T>().Single(w => w.InstancedItem.InstanceID == instanceID);
+
     public static EntityManager Entities => World.DefaultGameObjectInjectionWorld.EntityManager;
 
     /// <summary>The live entities that carry component T (disabled ones too when asked).</summary>

@@ -15,7 +15,7 @@ public class WeaponStateTests
             using var run = new Run("crossbow", j => Run.Fields(j, "Hero", "Hero")[flag.Item1] = flag.Item2);
             run.Seconds(3f);
             Assert.Equal(0, run.Count("attack entity"));
-            Assert.Equal(0, Run.One<StandardRangedWeapon>().AttackCount);
+            Assert.Equal(0, Run.Weapon<StandardRangedWeapon>(101).AttackCount);
         }
     }
 
@@ -24,7 +24,7 @@ public class WeaponStateTests
     {
         using var run = new Run("crossbow", j => j["objects"].AsArray().First(o => (string)o["name"] == "Enemy")["position"] = new System.Text.Json.Nodes.JsonArray(1, 0, 40));
         run.Seconds(3f);
-        Assert.Equal(1, run.Count("READY"));
+        Assert.Equal(1, run.Count("weapon Crossbow READY"));
         Assert.True(run.Count("feedback ReadyFeedback") > 5);
         Assert.Equal(0, run.Count("attack entity"));
     }
@@ -34,7 +34,7 @@ public class WeaponStateTests
     {
         using var run = new Run("crossbow");
         run.Seconds(0.04f);
-        var weapon = Run.One<StandardRangedWeapon>();
+        var weapon = Run.Weapon<StandardRangedWeapon>(101);
         while (!weapon.IsInAction)
         {
             run.Seconds(0.02f);
