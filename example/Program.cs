@@ -81,6 +81,7 @@ public class GameLoop
         // A disabled or destroyed entity shows again when it is next enabled (a melee strike).
         var current = new HashSet<Entity>(attacks.ToArray());
         _shown.RemoveWhere(e => !current.Contains(e));
+        _hitPairs.RemoveWhere(p => !current.Contains(p.Item1));
         HandleHits(entityManager, attacks);
         attacks.Dispose();
     }
@@ -124,7 +125,10 @@ public class GameLoop
                     : math.normalizesafe((enemyPosition - position) * new float3(1, 0, 1));
                 Debug.Log($"hit: attack entity {attackEntity.Index} on enemy {enemy.Index}");
                 var weapon = UnityEngine.Object.FindObjectsOfType<ItemPlayerBase>().FirstOrDefault(w => w.InstancedItem != null && w.InstancedItem.InstanceID == attack.itemInstanceID);
-                if (weapon != null)
+                // Only an attack that asks for the proc event (forced, or a proc-handler proc that rolls its chance)
+                // reaches the weapon, so explosions and sub-shots do not proc again.
+                var procs = attack.forceProcEventHandler || (attack.hasProc && attack.procData.useProcHandler && UnityEngine.Random.value < attack.procData.chance);
+                if (weapon != null && procs)
                 {
                     weapon.HandleProc(new ProcPoint
                     {
@@ -193,7 +197,7 @@ public class GameLoop
             {
                 continue;
             }
-            var isPlain = field.FieldType.IsPrimitive || field.FieldType.IsEnum || field.FieldType.Namespace == "Unity.Mathematics" || field.FieldType == typeof(Entity);
+            var isPlain = field.FieldType.IsPrimitive || field.FieldType.IsEnum || field.FieldType.Namespace == "Unity.Mathematics" || field.FieldType == typeof(Entity) || field.FieldType == typeof(BlobAssetReference<Unity.Physics.Collider>);
             parts.Add(field.Name + "=" + (isPlain || !field.FieldType.IsValueType ? Format(a) : NonDefault(a)));
         }
         return parts.Count == 0 ? "" : "{" + string.Join(", ", parts) + "}";
@@ -207,6 +211,15 @@ public class GameLoop
         float3 v => ((Vector3)v).ToString(),
         quaternion q => "euler" + ((Quaternion)q).eulerAngles.ToString("F0"),
         float4x4 m => "scale" + new Vector3(m.c0.x, m.c1.y, m.c2.z).ToString(),
+        BlobAssetReference<Unity.Physics.Collider> c => Shape(c),
         _ => value?.ToString()
+    };
+
+    // A collider's shape and size (the size an attack's area is given).
+    private static unsafe string Shape(BlobAssetReference<Unity.Physics.Collider> c) => c.Value.Type switch
+    {
+        ColliderType.Box => "box " + (Vector3)((Unity.Physics.BoxCollider*)c.GetUnsafePtr())->Geometry.Size,
+        ColliderType.Cylinder => "cylinder r=" + ((CylinderCollider*)c.GetUnsafePtr())->Geometry.Radius.ToString("0.###"),
+        _ => "sphere r=" + ((Unity.Physics.SphereCollider*)c.GetUnsafePtr())->Geometry.Radius.ToString("0.###")
     };
 }

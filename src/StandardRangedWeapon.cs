@@ -320,6 +320,7 @@ namespace NORDEVEX
                 else if (attackPattern == RangedAttackPattern.BurstShot)
                 {
                     AttackShotBurst(pos, entity);
+                    return true;
                 }
             }
 

@@ -70,6 +70,14 @@ namespace UnityEngine
         internal Component AddComponentInternal(Type componentType)
         {
             var c = (Component)Activator.CreateInstance(componentType, true);
+            // Unity's serializer never leaves a serializable class, list or array field null: it stores an empty one.
+            foreach (var f in Serialization.Fields(componentType))
+                if (!f.FieldType.IsValueType && !typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null)
+                {
+                    if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsDefined(typeof(SerializableAttribute), false) || (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
+                        f.SetValue(c, Cloner.CreateInstance(f.FieldType));
+                }
             c.m_GameObject = this;
             m_Components.Add(c);
             return c;
