@@ -16,6 +16,8 @@ public class WeaponStateTests
             run.Seconds(3f);
             Assert.Equal(0, run.Count("attack entity"));
             Assert.Equal(0, Run.Weapon<StandardRangedWeapon>(101).AttackCount);
+            // A dead hero freezes the weapon; combat not ready only blocks it, so its timer runs out.
+            Assert.Equal(flag.Item1 == "isDead" ? 0 : 1, run.Count("weapon Crossbow READY"));
         }
     }
 
