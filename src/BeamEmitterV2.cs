@@ -36,6 +36,11 @@ namespace NORDEVEX
             UpdateBeam();
         }
 
+        private void OnDestroy()
+        {
+            Debug.Log("beam " + name + " gone");
+        }
+
         public void UpdateBeam()
         {
             foreach (var line in GetComponentsInChildren<LineRenderer>())

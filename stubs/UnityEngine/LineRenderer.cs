@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    // Keeps its points; a point that changes logs one line.
+    // Keeps its points and width; a point or width that changes logs one line.
     public sealed class LineRenderer : Renderer
     {
         [SerializeField] private Vector3[] m_positions = { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f) };
@@ -13,7 +13,16 @@ namespace UnityEngine
         [SerializeField] private float m_endWidth = 1f;
 
         public bool useWorldSpace { get => m_useWorldSpace; set => m_useWorldSpace = value; }
-        public float widthMultiplier { get => m_widthMultiplier; set => m_widthMultiplier = value; }
+        public float widthMultiplier
+        {
+            get => m_widthMultiplier;
+            set
+            {
+                if (m_widthMultiplier == value) return;
+                m_widthMultiplier = value;
+                Debug.Log("line " + name + ": width " + value.ToString("0.###"));
+            }
+        }
         public float startWidth { get => m_startWidth; set => m_startWidth = value; }
         public float endWidth { get => m_endWidth; set => m_endWidth = value; }
 

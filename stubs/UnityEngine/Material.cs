@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Keeps shader property values; nothing is drawn.
+    // Keeps shader property values (a float that changes logs one line, as it changes what is drawn).
     public class Material : Object
     {
         [SerializeField] private List<string> m_shaderProperties = new List<string>();
@@ -23,7 +23,12 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public void SetFloat(int nameID, float value) => m_Floats[nameID] = value;
+        public void SetFloat(int nameID, float value)
+        {
+            if (m_Floats.TryGetValue(nameID, out var old) && old == value) return;
+            m_Floats[nameID] = value;
+            Debug.Log("material " + name + ": " + Shader.NameOf(nameID) + " = " + value.ToString("0.###"));
+        }
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => m_Floats.TryGetValue(nameID, out var v) ? v : 0f;
 
