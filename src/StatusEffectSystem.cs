@@ -8,7 +8,8 @@ namespace NORDEVEX
 {
     /// <summary>
     /// Keeps status indicators on their entities, counts them down and raises OnStopIndicator when
-    /// one ends; the indicator entity is destroyed on the next update so listeners can still read it.
+    /// one ends; the indicator entity is destroyed two updates later so listeners that defer their read
+    /// (KnightOpenerBehavior's replaced pierce entry runs up to two frames after the stop) can still read it.
     /// </summary>
     public partial class StatusEffectSystem : SystemBase
     {
@@ -19,7 +20,7 @@ namespace NORDEVEX
         }
 
         private readonly List<Indicator> _indicators = new List<Indicator>();
-        private readonly List<Entity> _toDestroy = new List<Entity>();
+        private readonly List<(Entity entity, int updates)> _toDestroy = new List<(Entity, int)>();
 
         public event Action<StatusEffectCommand> OnStopIndicator;
 
@@ -45,14 +46,20 @@ namespace NORDEVEX
 
         protected override void OnUpdate()
         {
-            foreach (var entity in _toDestroy)
+            for (var i = _toDestroy.Count - 1; i >= 0; i--)
             {
+                var (entity, updates) = _toDestroy[i];
+                if (updates > 1)
+                {
+                    _toDestroy[i] = (entity, updates - 1);
+                    continue;
+                }
                 if (EntityManager.Exists(entity))
                 {
                     EntityManager.DestroyEntity(entity);
                 }
+                _toDestroy.RemoveAt(i);
             }
-            _toDestroy.Clear();
 
             var deltaTime = UnityEngine.Time.deltaTime;
             var ended = _indicators.FindAll(x =>
@@ -67,7 +74,7 @@ namespace NORDEVEX
             foreach (var indicator in ended)
             {
                 _indicators.Remove(indicator);
-                _toDestroy.Add(indicator.command.indicatorEntity);
+                _toDestroy.Add((indicator.command.indicatorEntity, 2));
                 OnStopIndicator?.Invoke(indicator.command);
             }
         }

@@ -24,7 +24,7 @@ public sealed class Run : IDisposable
 
     public Run(string setup, Action<JsonNode> edit = null)
     {
-        var json = JsonNode.Parse(File.ReadAllText(SetupPath(setup)), null, new System.Text.Json.JsonDocumentOptions { AllowTrailingCommas = true });
+        var json = JsonNode.Parse(File.ReadAllText(SetupPath(setup)), null, new System.Text.Json.JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = System.Text.Json.JsonCommentHandling.Skip });
         edit?.Invoke(json);
         Console.SetOut(_log);
         Host = Host.LoadJson(json.ToJsonString());
