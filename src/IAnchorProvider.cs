@@ -8,6 +8,6 @@ namespace NORDEVEX
         void ReleasePersistentAnchor(AnchorHandle handle);
         void SetAnchorLockOnTarget(AnchorHandle handle, Vector3 target);
         void Mount(AnchorHandle handle, Transform item);
-        Vector3 GetTemporaryAnchor(float duration);
+        Vector3 GetTemporaryAnchor(float height);
     }
 }

@@ -890,9 +890,11 @@ namespace NORDEVEX
             if (weaponTransform != null)
             {
                 var weaponController = weaponTransform.GetComponent<RangedWeaponControllerBase>();
-                if (weaponController != null && weaponController.ProjectileMountingTransform != null)
+                // Read once: a looping controller moves to its next barrel on every read.
+                var mountingTransform = weaponController != null ? weaponController.ProjectileMountingTransform : null;
+                if (mountingTransform != null)
                 {
-                    return weaponController.ProjectileMountingTransform.position;
+                    return mountingTransform.position;
                     
                 }
             }
