@@ -2,10 +2,6 @@ namespace NORDEVEX
 {
     public enum InterporlationEases
     {
-        Linear,
-        InQuad,
-        OutQuad,
-        InOutQuad,
-        OutBack
+        Linear
     }
 }

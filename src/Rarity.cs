@@ -4,8 +4,6 @@ namespace NORDEVEX
     {
         Common,
         Uncommon,
-        Rare,
-        Epic,
-        Legendary
+        Rare
     }
 }

@@ -2,8 +2,6 @@ namespace NORDEVEX
 {
     public enum ShakeType
     {
-        None,
-        Light,
-        Heavy
+        None
     }
 }

@@ -11,11 +11,6 @@ namespace DG.Tweening
             if (!t.killed) t.DoKill();
         }
 
-        public static bool IsActive(this Tween t)
-        {
-            return t != null && !t.killed;
-        }
-
         public static bool IsComplete(this Tween t)
         {
             return t != null && !t.killed && t.completed;

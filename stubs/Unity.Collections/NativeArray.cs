@@ -56,14 +56,6 @@ namespace Unity.Collections
             return result;
         }
 
-        public void CopyFrom(T[] array)
-        {
-            if (array.Length != m_Length) throw new ArgumentException("source and destination length must be the same");
-            Array.Copy(array, m_Buffer, m_Length);
-        }
-
-        public void CopyFrom(NativeArray<T> array) => CopyFrom(array.ToArray());
-
         public IEnumerator<T> GetEnumerator()
         {
             for (int i = 0; i < m_Length; i++) yield return m_Buffer[i];

@@ -23,20 +23,6 @@ namespace Unity.Collections
             m_Data = new Data { items = new T[Math.Max(1, initialCapacity)] };
         }
 
-        public int Length => m_Data.length;
-        public bool IsCreated => m_Data != null;
-
-        public T this[int index]
-        {
-            get { Check(index); return m_Data.items[index]; }
-            set { Check(index); m_Data.items[index] = value; }
-        }
-
-        void Check(int index)
-        {
-            if ((uint)index >= (uint)m_Data.length) throw new IndexOutOfRangeException($"Index {index} is out of range in NativeList of '{m_Data.length}' Length.");
-        }
-
         public void Add(T value)
         {
             if (m_Data.length == m_Data.items.Length) Array.Resize(ref m_Data.items, m_Data.items.Length * 2);
@@ -45,18 +31,10 @@ namespace Unity.Collections
 
         public void Clear() => m_Data.length = 0;
 
-        public void RemoveAtSwapBack(int index)
-        {
-            Check(index);
-            m_Data.items[index] = m_Data.items[--m_Data.length];
-        }
-
         public void Dispose() => m_Data = null;
 
         // A view of the list's current elements (invalid after the list grows).
         public NativeArray<T> AsArray() => new NativeArray<T>(m_Data.items, m_Data.length);
-
-        public NativeArray<T> ToArray(Allocator allocator) => new NativeArray<T>(AsArray().ToArray(), allocator);
 
         public IEnumerator<T> GetEnumerator() => AsArray().GetEnumerator();
 

@@ -1,6 +1,5 @@
 // Stand-in for Unity Entities (Unity.Entities): only what this project calls.
 using System;
-using System.Runtime.InteropServices;
 
 namespace Unity.Entities
 {
@@ -8,8 +7,6 @@ namespace Unity.Entities
     public unsafe struct BlobAssetReference<T> : IEquatable<BlobAssetReference<T>> where T : unmanaged
     {
         internal T* m_Ptr;
-
-        public static BlobAssetReference<T> Null => new BlobAssetReference<T>();
 
         public bool IsCreated => m_Ptr != null;
 
@@ -27,24 +24,9 @@ namespace Unity.Entities
         // Stand-in only: takes a block allocated with NativeMemory (colliders build their blobs this way).
         internal static BlobAssetReference<T> FromPointer(void* ptr) => new BlobAssetReference<T> { m_Ptr = (T*)ptr };
 
-        public static BlobAssetReference<T> Create(T value)
-        {
-            var ptr = (T*)NativeMemory.AllocZeroed((nuint)sizeof(T));
-            *ptr = value;
-            return new BlobAssetReference<T> { m_Ptr = ptr };
-        }
-
-        public void Dispose()
-        {
-            if (m_Ptr != null) NativeMemory.Free(m_Ptr);
-            m_Ptr = null;
-        }
-
         public bool Equals(BlobAssetReference<T> other) => m_Ptr == other.m_Ptr;
         public override bool Equals(object obj) => obj is BlobAssetReference<T> other && Equals(other);
         public override int GetHashCode() => ((IntPtr)m_Ptr).GetHashCode();
-        public static bool operator ==(BlobAssetReference<T> a, BlobAssetReference<T> b) => a.m_Ptr == b.m_Ptr;
-        public static bool operator !=(BlobAssetReference<T> a, BlobAssetReference<T> b) => a.m_Ptr != b.m_Ptr;
     }
 
     /// <summary>Holds blob assets made during conversion; nothing to free in the stand-in.</summary>

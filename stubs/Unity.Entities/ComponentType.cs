@@ -16,9 +16,7 @@ namespace Unity.Entities
             AccessModeType = accessModeType;
         }
 
-        public static ComponentType ReadWrite<T>() => new ComponentType(typeof(T));
         public static ComponentType ReadOnly<T>() => new ComponentType(typeof(T), AccessMode.ReadOnly);
-        public static ComponentType Exclude<T>() => new ComponentType(typeof(T), AccessMode.Exclude);
         public static implicit operator ComponentType(Type type) => new ComponentType(type);
 
         public Type GetManagedType() => m_Type;

@@ -6,7 +6,7 @@ namespace Unity.Entities
     /// <summary>Converts its object into the default world when it awakes.</summary>
     public class ConvertToEntity : MonoBehaviour
     {
-        public enum Mode { ConvertAndDestroy = 0, ConvertAndInjectGameObject = 1 }
+        public enum Mode { ConvertAndDestroy = 0 }
 
         public Mode ConversionMode;
 

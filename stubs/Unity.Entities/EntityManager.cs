@@ -25,10 +25,6 @@ namespace Unity.Entities
             m_Store = new Store();
         }
 
-        public World World => m_World;
-
-        public EntityQuery UniversalQuery => new EntityQuery(this, Array.Empty<ComponentType>(), true);
-
         public bool Exists(Entity entity) =>
             entity.Index >= 0 && entity.Index < m_Store.versions.Count && entity.Version > 0 &&
             m_Store.versions[entity.Index] == entity.Version && m_Store.components[entity.Index] != null;
@@ -106,9 +102,6 @@ namespace Unity.Entities
 
         public NativeArray<ComponentType> GetComponentTypes(Entity entity, Allocator allocator = Allocator.Temp) =>
             new NativeArray<ComponentType>(Components(entity).Keys.Select(t => new ComponentType(t)).ToArray(), allocator);
-
-        public NativeArray<Entity> GetAllEntities(Allocator allocator = Allocator.Temp) =>
-            UniversalQuery.ToEntityArray(allocator);
 
         public EntityQuery CreateEntityQuery(params ComponentType[] requiredComponents) =>
             new EntityQuery(this, requiredComponents, false);

@@ -1,5 +1,4 @@
 // Stand-in for Unity Entities (Unity.Entities): only what this project calls.
-using System;
 using System.Linq;
 using Unity.Collections;
 
@@ -34,9 +33,5 @@ namespace Unity.Entities
 
         public NativeArray<Entity> ToEntityArray(Allocator allocator) =>
             new NativeArray<Entity>(m_Manager.LiveEntities().Where(Matches).ToArray(), allocator);
-
-        public int CalculateEntityCount() => m_Manager.LiveEntities().Count(Matches);
-
-        public bool IsEmpty => !m_Manager.LiveEntities().Any(Matches);
     }
 }

@@ -13,7 +13,4 @@ namespace Unity.Entities
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Assembly)]
     public sealed class DisableAutoCreationAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct)]
-    public class GenerateAuthoringComponentAttribute : Attribute { }
 }

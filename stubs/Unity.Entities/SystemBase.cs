@@ -5,7 +5,6 @@ namespace Unity.Entities
     {
         internal World m_World;
 
-        public World World => m_World;
         public EntityManager EntityManager => m_World.EntityManager;
         public bool Enabled { get; set; } = true;
 

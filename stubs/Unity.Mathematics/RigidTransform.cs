@@ -7,8 +7,6 @@ namespace Unity.Mathematics
         public quaternion rot;
         public float3 pos;
 
-        public static readonly RigidTransform identity = new RigidTransform(quaternion.identity, float3.zero);
-
         public RigidTransform(quaternion rotation, float3 translation)
         {
             rot = rotation;

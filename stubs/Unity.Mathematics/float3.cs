@@ -14,10 +14,6 @@ namespace Unity.Mathematics
 
         public float3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public float3(float v) { x = v; y = v; z = v; }
-        public float3(float2 xy, float z) { x = xy.x; y = xy.y; this.z = z; }
-
-        public float2 xy => new float2(x, y);
-        public float2 xz => new float2(x, z);
 
         public static implicit operator float3(float v) => new float3(v);
         public static implicit operator float3(UnityEngine.Vector3 v) => new float3(v.x, v.y, v.z);
@@ -26,15 +22,9 @@ namespace Unity.Mathematics
         public static float3 operator +(float3 a, float3 b) => new float3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static float3 operator -(float3 a, float3 b) => new float3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static float3 operator *(float3 a, float3 b) => new float3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static float3 operator /(float3 a, float3 b) => new float3(a.x / b.x, a.y / b.y, a.z / b.z);
-        public static float3 operator +(float3 a, float b) => new float3(a.x + b, a.y + b, a.z + b);
-        public static float3 operator +(float a, float3 b) => new float3(a + b.x, a + b.y, a + b.z);
-        public static float3 operator -(float3 a, float b) => new float3(a.x - b, a.y - b, a.z - b);
-        public static float3 operator -(float a, float3 b) => new float3(a - b.x, a - b.y, a - b.z);
         public static float3 operator *(float3 a, float b) => new float3(a.x * b, a.y * b, a.z * b);
         public static float3 operator *(float a, float3 b) => new float3(a * b.x, a * b.y, a * b.z);
         public static float3 operator /(float3 a, float b) => new float3(a.x / b, a.y / b, a.z / b);
-        public static float3 operator /(float a, float3 b) => new float3(a / b.x, a / b.y, a / b.z);
         public static float3 operator -(float3 a) => new float3(-a.x, -a.y, -a.z);
 
         public override string ToString() => $"float3({x}f, {y}f, {z}f)";

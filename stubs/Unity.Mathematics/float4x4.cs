@@ -12,20 +12,11 @@ namespace Unity.Mathematics
         public float4 c2;
         public float4 c3;
 
-        public static readonly float4x4 identity = new float4x4(
-            new float4(1, 0, 0, 0), new float4(0, 1, 0, 0), new float4(0, 0, 1, 0), new float4(0, 0, 0, 1));
-
         public float4x4(float4 c0, float4 c1, float4 c2, float4 c3) { this.c0 = c0; this.c1 = c1; this.c2 = c2; this.c3 = c3; }
 
         public static float4x4 Scale(float s) => Scale(new float3(s));
 
         public static float4x4 Scale(float3 s) => new float4x4(
             new float4(s.x, 0, 0, 0), new float4(0, s.y, 0, 0), new float4(0, 0, s.z, 0), new float4(0, 0, 0, 1));
-
-        public static float4x4 TRS(float3 translation, quaternion rotation, float3 scale) => new float4x4(
-            new float4(math.mul(rotation, new float3(1, 0, 0)) * scale.x, 0),
-            new float4(math.mul(rotation, new float3(0, 1, 0)) * scale.y, 0),
-            new float4(math.mul(rotation, new float3(0, 0, 1)) * scale.z, 0),
-            new float4(translation, 1));
     }
 }

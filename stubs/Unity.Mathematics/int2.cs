@@ -9,8 +9,6 @@ namespace Unity.Mathematics
         public int x;
         public int y;
 
-        public int2(int x, int y) { this.x = x; this.y = y; }
-
         public override string ToString() => $"int2({x}, {y})";
     }
 }

@@ -8,41 +8,22 @@ namespace Unity.Mathematics
     {
         public const float PI = 3.14159265358979f;
         public const float TORADIANS = PI / 180f;
-        public const float TODEGREES = 180f / PI;
 
         public static float radians(float x) => x * TORADIANS;
-        public static float3 radians(float3 x) => x * TORADIANS;
-        public static float degrees(float x) => x * TODEGREES;
-        public static float3 degrees(float3 x) => x * TODEGREES;
 
         public static float3 up() => new float3(0, 1, 0);
         public static float3 forward() => new float3(0, 0, 1);
-        public static float3 right() => new float3(1, 0, 0);
-
-        public static float dot(float2 a, float2 b) => a.x * b.x + a.y * b.y;
         public static float dot(float3 a, float3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static float dot(float4 a, float4 b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         public static float3 cross(float3 a, float3 b) => new float3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
-        public static float lengthsq(float2 v) => dot(v, v);
         public static float lengthsq(float3 v) => dot(v, v);
-        public static float length(float2 v) => MathF.Sqrt(dot(v, v));
         public static float length(float3 v) => MathF.Sqrt(dot(v, v));
-        public static float distancesq(float2 a, float2 b) => lengthsq(b - a);
         public static float distancesq(float3 a, float3 b) => lengthsq(b - a);
-        public static float distance(float2 a, float2 b) => length(b - a);
         public static float distance(float3 a, float3 b) => length(b - a);
 
-        public static float2 normalize(float2 v) => v / length(v);
         public static float3 normalize(float3 v) => v / length(v);
         public static quaternion normalize(quaternion q) => new quaternion(q.value * (1f / MathF.Sqrt(dot(q.value, q.value))));
-
-        // Normalized vector, or defaultvalue when the length is too small (or not finite).
-        public static float2 normalizesafe(float2 v, float2 defaultvalue = default)
-        {
-            float len = lengthsq(v);
-            return len > 1.175494351e-38f && !float.IsInfinity(len) ? v / MathF.Sqrt(len) : defaultvalue;
-        }
 
         public static float3 normalizesafe(float3 v, float3 defaultvalue = default)
         {
@@ -51,35 +32,15 @@ namespace Unity.Mathematics
         }
 
         public static float lerp(float a, float b, float t) => a + t * (b - a);
-        public static float2 lerp(float2 a, float2 b, float t) => a + t * (b - a);
-        public static float3 lerp(float3 a, float3 b, float t) => a + t * (b - a);
         public static float unlerp(float a, float b, float x) => (x - a) / (b - a);
         public static float remap(float a, float b, float c, float d, float x) => lerp(c, d, unlerp(a, b, x));
 
-        public static float min(float a, float b) => a < b ? a : b;
-        public static int min(int a, int b) => a < b ? a : b;
-        public static float3 min(float3 a, float3 b) => new float3(min(a.x, b.x), min(a.y, b.y), min(a.z, b.z));
         public static float max(float a, float b) => a > b ? a : b;
-        public static int max(int a, int b) => a > b ? a : b;
-        public static float3 max(float3 a, float3 b) => new float3(max(a.x, b.x), max(a.y, b.y), max(a.z, b.z));
-        public static float clamp(float x, float a, float b) => max(a, min(b, x));
-        public static int clamp(int x, int a, int b) => max(a, min(b, x));
-        public static float3 clamp(float3 x, float3 a, float3 b) => max(a, min(b, x));
-        public static float saturate(float x) => clamp(x, 0f, 1f);
-        public static float3 saturate(float3 x) => clamp(x, 0f, 1f);
-        public static float abs(float x) => MathF.Abs(x);
-        public static int abs(int x) => Math.Abs(x);
         public static float3 abs(float3 x) => new float3(MathF.Abs(x.x), MathF.Abs(x.y), MathF.Abs(x.z));
-        public static float sin(float x) => MathF.Sin(x);
-        public static float cos(float x) => MathF.Cos(x);
         public static float sqrt(float x) => MathF.Sqrt(x);
 
-        public static bool isnan(float x) => float.IsNaN(x);
         public static bool3 isnan(float3 x) => new bool3(float.IsNaN(x.x), float.IsNaN(x.y), float.IsNaN(x.z));
         public static bool any(bool3 x) => x.x || x.y || x.z;
-        public static bool all(bool3 x) => x.x && x.y && x.z;
-        public static float select(float a, float b, bool c) => c ? b : a;
-        public static float3 select(float3 a, float3 b, bool c) => c ? b : a;
 
         public static float3 mul(quaternion q, float3 v)
         {
@@ -93,10 +54,5 @@ namespace Unity.Mathematics
             float3 av = a.value.xyz, bv = b.value.xyz;
             return new quaternion(new float4(a.value.w * bv + b.value.w * av + cross(av, bv), a.value.w * b.value.w - dot(av, bv)));
         }
-
-        public static float4 mul(float4x4 m, float4 v) => m.c0 * v.x + m.c1 * v.y + m.c2 * v.z + m.c3 * v.w;
-        public static float4x4 mul(float4x4 a, float4x4 b) => new float4x4(mul(a, b.c0), mul(a, b.c1), mul(a, b.c2), mul(a, b.c3));
-        public static float3 rotate(quaternion q, float3 v) => mul(q, v);
-        public static float3 transform(float4x4 m, float3 p) => mul(m, new float4(p, 1f)).xyz;
     }
 }

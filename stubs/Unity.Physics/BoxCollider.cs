@@ -10,7 +10,6 @@ namespace Unity.Physics
         public float3 Center;
         public quaternion Orientation;
         public float3 Size;
-        public float BevelRadius;
     }
 
     [StructLayout(LayoutKind.Sequential)]
@@ -18,14 +17,6 @@ namespace Unity.Physics
     {
         internal ColliderHeader m_Header;
         BoxGeometry m_Geometry;
-
-        public ColliderType Type => m_Header.Type;
-
-        public CollisionFilter Filter
-        {
-            get => m_Header.Filter;
-            set => m_Header.Filter = value;
-        }
 
         public BoxGeometry Geometry
         {
@@ -36,8 +27,6 @@ namespace Unity.Physics
                 m_Geometry = value;
             }
         }
-
-        public static BlobAssetReference<Collider> Create(BoxGeometry geometry) => Create(geometry, CollisionFilter.Default);
 
         public static BlobAssetReference<Collider> Create(BoxGeometry geometry, CollisionFilter filter)
         {

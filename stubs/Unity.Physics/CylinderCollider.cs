@@ -12,7 +12,6 @@ namespace Unity.Physics
         public quaternion Orientation;
         public float Height;
         public float Radius;
-        public float BevelRadius;
         public int SideCount;
     }
 
@@ -21,14 +20,6 @@ namespace Unity.Physics
     {
         internal ColliderHeader m_Header;
         CylinderGeometry m_Geometry;
-
-        public ColliderType Type => m_Header.Type;
-
-        public CollisionFilter Filter
-        {
-            get => m_Header.Filter;
-            set => m_Header.Filter = value;
-        }
 
         public CylinderGeometry Geometry
         {
@@ -39,8 +30,6 @@ namespace Unity.Physics
                 m_Geometry = value;
             }
         }
-
-        public static BlobAssetReference<Collider> Create(CylinderGeometry geometry) => Create(geometry, CollisionFilter.Default);
 
         public static BlobAssetReference<Collider> Create(CylinderGeometry geometry, CollisionFilter filter)
         {

@@ -17,7 +17,6 @@ namespace Unity.Physics
         public CollisionWorld CollisionWorld;
 
         public NativeArray<RigidBody> Bodies => CollisionWorld.Bodies;
-        public int NumBodies => CollisionWorld.NumBodies;
     }
 
     public struct CollisionWorld

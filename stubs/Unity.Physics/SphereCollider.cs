@@ -17,21 +17,11 @@ namespace Unity.Physics
         internal ColliderHeader m_Header;
         SphereGeometry m_Geometry;
 
-        public ColliderType Type => m_Header.Type;
-
-        public CollisionFilter Filter
-        {
-            get => m_Header.Filter;
-            set => m_Header.Filter = value;
-        }
-
         public SphereGeometry Geometry
         {
             get => m_Geometry;
             set => m_Geometry = value;
         }
-
-        public static BlobAssetReference<Collider> Create(SphereGeometry geometry) => Create(geometry, CollisionFilter.Default);
 
         public static BlobAssetReference<Collider> Create(SphereGeometry geometry, CollisionFilter filter) =>
             ColliderHeader.Allocate(new SphereCollider

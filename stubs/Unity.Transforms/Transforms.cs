@@ -19,11 +19,6 @@ namespace Unity.Transforms
         public float3 Value;
     }
 
-    public struct Scale : IComponentData
-    {
-        public float Value;
-    }
-
     public struct CompositeScale : IComponentData
     {
         public float4x4 Value;

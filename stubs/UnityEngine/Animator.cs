@@ -11,8 +11,6 @@ namespace UnityEngine
         private readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
         [SerializeField] private float m_speed = 1f;
 
-        public float speed { get => m_speed; set => m_speed = value; }
-
         // FNV-1a of the name: the same name always gives the same id.
         public static int StringToHash(string name)
         {
@@ -36,17 +34,7 @@ namespace UnityEngine
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => Set(id, true, "trigger");
 
-        public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => Set(id, value, value ? "true" : "false");
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => m_Parameters.TryGetValue(id, out var v) && v is bool b && b;
-
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) => Set(id, value, value.ToString("0.###", CultureInfo.InvariantCulture));
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => m_Parameters.TryGetValue(id, out var v) && v is float f ? f : 0f;
-
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public void SetInteger(int id, int value) => Set(id, value, value.ToString(CultureInfo.InvariantCulture));
     }
 }

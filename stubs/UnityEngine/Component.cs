@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): only what this project calls.
-using System;
 
 namespace UnityEngine
 {
@@ -11,12 +10,9 @@ namespace UnityEngine
         public Transform transform => m_GameObject.transform;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
 
         // Engine components that react to their object's first activation (e.g. play on awake).
         internal virtual void OnEngineAwake() { }
@@ -36,7 +32,5 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) EngineState.EnabledChanged(mb);
             }
         }
-
-        public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
     }
 }

@@ -16,8 +16,6 @@ namespace UnityEngine
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("WARNING: ", message);
-        public static void LogWarning(object message, Object context) => Write("WARNING: ", message);
         public static void LogError(object message) => Write("ERROR: ", message);
-        public static void LogError(object message, Object context) => Write("ERROR: ", message);
     }
 }

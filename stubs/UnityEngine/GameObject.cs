@@ -15,11 +15,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, true) { }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var type in components) AddComponent(type);
-        }
-
         // Objects made by the loader and by Instantiate join the scene only once they are filled in.
         internal GameObject(string name, bool inScene)
         {
@@ -32,7 +27,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)m_Components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
 
         public bool activeInHierarchy
@@ -59,9 +53,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = AddComponentInternal(componentType);
             if (m_InScene && activeInHierarchy) EngineState.AwakeComponent(c);
             return c;
@@ -108,8 +99,6 @@ namespace UnityEngine
             Collect(this, all, includeInactive, true);
             return all.Count > 0 ? all[0] : default;
         }
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {

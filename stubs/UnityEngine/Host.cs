@@ -75,14 +75,5 @@ namespace UnityEngine
             Unity.Entities.World.DefaultGameObjectInjectionWorld?.Update();
             EngineState.RunDestroys();
         }
-
-        // Steps the setup's frames that have not run yet.
-        public void Run()
-        {
-            while (Time.frameCount < Frames) Step();
-        }
-
-        // An asset, prefab or scene object by name, or a child by path ("Name/Child").
-        public Object Find(string name) => m_Loader.Lookup(name);
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
         [SerializeField] private Vector3[] m_positions = { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f) };
         [SerializeField] private bool m_useWorldSpace = true;
         [SerializeField] private float m_widthMultiplier = 1f;
-        [SerializeField] private float m_startWidth = 1f;
-        [SerializeField] private float m_endWidth = 1f;
 
         public bool useWorldSpace { get => m_useWorldSpace; set => m_useWorldSpace = value; }
         public float widthMultiplier
@@ -23,8 +21,6 @@ namespace UnityEngine
                 Debug.Log("line " + name + ": width " + value.ToString("0.###"));
             }
         }
-        public float startWidth { get => m_startWidth; set => m_startWidth = value; }
-        public float endWidth { get => m_endWidth; set => m_endWidth = value; }
 
         public int positionCount
         {
@@ -43,7 +39,5 @@ namespace UnityEngine
             m_positions[index] = position;
             Debug.Log("line " + name + ": point " + index + " = " + position);
         }
-
-        public Vector3 GetPosition(int index) => m_positions[index];
     }
 }

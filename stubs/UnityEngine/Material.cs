@@ -32,20 +32,7 @@ namespace UnityEngine
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => m_Floats.TryGetValue(nameID, out var v) ? v : 0f;
 
-        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => m_Colors[nameID] = value;
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
-        public Color GetColor(int nameID) => m_Colors.TryGetValue(nameID, out var v) ? v : new Color(0f, 0f, 0f, 0f);
-
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => m_Vectors[nameID] = value;
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-        public Vector4 GetVector(int nameID) => m_Vectors.TryGetValue(nameID, out var v) ? v : Vector4.zero;
-
-        // The stand-in shader has the properties listed in the setup ("shaderProperties") and any set so far.
-        public bool HasProperty(string name) => HasProperty(Shader.PropertyToID(name));
-        public bool HasProperty(int nameID) =>
-            m_Floats.ContainsKey(nameID) || m_Colors.ContainsKey(nameID) || m_Vectors.ContainsKey(nameID) ||
-            m_shaderProperties.Contains(Shader.NameOf(nameID));
     }
 }

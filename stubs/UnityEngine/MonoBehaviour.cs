@@ -10,10 +10,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineState.StartCoroutine(this, routine);
 
-        public void StopCoroutine(Coroutine routine) => EngineState.StopCoroutines(this, routine, null);
-
-        public void StopCoroutine(IEnumerator routine) => EngineState.StopCoroutines(this, null, routine);
-
         public void StopAllCoroutines() => EngineState.StopCoroutines(this, null, null);
     }
 

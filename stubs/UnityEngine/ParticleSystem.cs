@@ -3,13 +3,12 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
+    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1 }
 
     // Keeps its settings; Play and Stop log one line each. Nothing is simulated except how long it plays.
     public sealed class ParticleSystem : Component
     {
         [SerializeField] private float m_duration = 5f;
-        [SerializeField] private bool m_loop = true;
         [SerializeField] private bool m_playOnAwake = true;
         [SerializeField] private MinMaxCurve m_startLifetime = new MinMaxCurve(5f);
         [SerializeField] private MinMaxCurve m_startSize = new MinMaxCurve(1f);
@@ -20,29 +19,12 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
-        // A system that does not loop stops once its duration and the particles' lifetime have passed.
-        public bool isPlaying => m_Playing && (m_loop || Time.time - m_PlayTime < m_duration + m_startLifetime.constantMax);
-
-        public void Play() => Play(true);
-
         public void Play(bool withChildren)
         {
             m_Playing = true;
             m_PlayTime = Time.time;
             Debug.Log("particles " + name + ": play");
             if (withChildren) ForChildren(p => p.Play(false));
-        }
-
-        public void Stop() => Stop(true);
-
-        public void Stop(bool withChildren)
-        {
-            if (m_Playing)
-            {
-                m_Playing = false;
-                Debug.Log("particles " + name + ": stop");
-            }
-            if (withChildren) ForChildren(p => p.Stop(false));
         }
 
         private void ForChildren(Action<ParticleSystem> action)
@@ -62,7 +44,6 @@ namespace UnityEngine
             internal MainModule(ParticleSystem system) { m_System = system; }
 
             public float duration { get => m_System.m_duration; set => m_System.m_duration = value; }
-            public bool loop { get => m_System.m_loop; set => m_System.m_loop = value; }
             public MinMaxCurve startLifetime { get => m_System.m_startLifetime; set => m_System.m_startLifetime = value; }
             public MinMaxCurve startSize { get => m_System.m_startSize; set => m_System.m_startSize = value; }
         }
@@ -88,18 +69,6 @@ namespace UnityEngine
                 m_ConstantMin = constant;
                 m_ConstantMax = constant;
             }
-
-            public MinMaxCurve(float min, float max)
-            {
-                m_Mode = ParticleSystemCurveMode.TwoConstants;
-                m_ConstantMin = min;
-                m_ConstantMax = max;
-            }
-
-            public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
-            public float constant { get => m_ConstantMax; set { m_ConstantMin = value; m_ConstantMax = value; } }
-            public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
-            public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
 
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }

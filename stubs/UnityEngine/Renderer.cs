@@ -9,16 +9,6 @@ namespace UnityEngine
 
         public bool enabled { get => m_enabled; set => m_enabled = value; }
 
-        public Material sharedMaterial
-        {
-            get => m_sharedMaterial;
-            set
-            {
-                m_sharedMaterial = value;
-                m_Instanced = false;
-            }
-        }
-
         // The first read makes a copy for this renderer only, named "<name> (Instance)".
         public Material material
         {

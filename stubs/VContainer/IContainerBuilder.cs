@@ -4,6 +4,5 @@ namespace VContainer
     public interface IContainerBuilder
     {
         T Register<T>(T registrationBuilder) where T : RegistrationBuilder;
-        IObjectResolver Build();
     }
 }

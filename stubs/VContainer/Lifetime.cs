@@ -4,7 +4,6 @@ namespace VContainer
     public enum Lifetime
     {
         Transient,
-        Singleton,
-        Scoped
+        Singleton
     }
 }

@@ -14,34 +14,9 @@ namespace VContainer.Unity
                 resolver.Inject(behaviour);
         }
 
-        public static T Instantiate<T>(this IObjectResolver resolver, T prefab) where T : Component
-        {
-            return Spawn(resolver, prefab.gameObject, () => Object.Instantiate(prefab), c => c.gameObject);
-        }
-
-        public static T Instantiate<T>(this IObjectResolver resolver, T prefab, Transform parent, bool worldPositionStays = false) where T : Component
-        {
-            return Spawn(resolver, prefab.gameObject, () => Object.Instantiate(prefab, parent, worldPositionStays), c => c.gameObject);
-        }
-
-        public static T Instantiate<T>(this IObjectResolver resolver, T prefab, Vector3 position, Quaternion rotation) where T : Component
-        {
-            return Spawn(resolver, prefab.gameObject, () => Object.Instantiate(prefab, position, rotation), c => c.gameObject);
-        }
-
-        public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab)
-        {
-            return Spawn(resolver, prefab, () => Object.Instantiate(prefab), g => g);
-        }
-
         public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab, Transform parent, bool worldPositionStays = false)
         {
             return Spawn(resolver, prefab, () => Object.Instantiate(prefab, parent, worldPositionStays), g => g);
-        }
-
-        public static GameObject Instantiate(this IObjectResolver resolver, GameObject prefab, Vector3 position, Quaternion rotation)
-        {
-            return Spawn(resolver, prefab, () => Object.Instantiate(prefab, position, rotation), g => g);
         }
 
         // The prefab is deactivated while cloning so the clone is injected before its Awake runs.

@@ -23,11 +23,6 @@ namespace VContainer
             InjectInstance = injectInstance;
         }
 
-        public RegistrationBuilder As<TInterface>()
-        {
-            return As(typeof(TInterface));
-        }
-
         public RegistrationBuilder As(Type interfaceType)
         {
             if (!interfaceType.IsAssignableFrom(ImplementationType))

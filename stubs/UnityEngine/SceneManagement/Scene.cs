@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(string name) { m_Name = name; }
 
-        public string name => m_Name;
         public bool IsValid() => m_Name != null;
     }
 }
