@@ -146,6 +146,11 @@ public class GameLoop
                     StartStatus(attack.procData, enemy, attack.itemInstanceID);
                 }
                 StartStatus(attack.procData2, enemy, attack.itemInstanceID);
+                // A projectile is gone once it has used its pass-through hits.
+                if (!attack.alwayPassthrough && count >= attack.passthroughCount && entityManager.HasComponent<ProjectileComponent>(attackEntity))
+                {
+                    entityManager.DestroyEntity(attackEntity);
+                }
             }
         }
         hits.Dispose();

@@ -138,19 +138,17 @@ public class RangedBehaviorJobTests
     }
 
     [Fact]
-    public void Job14_CannonExplodesOnEachHitAndAtTheEndOfItsRange()
+    public void Job14_CannonExplodesOnEachHitAndNotAgainAtTheEndOfItsRange()
     {
         using var run = new Run("cannon");
         run.Seconds(1.1f);
         var lines = run.Lines;
         var hit = Array.FindIndex(lines, l => l.Contains("hit: attack entity"));
-        var clean = Array.FindIndex(lines, l => l.Contains("clean distance: item 201"));
         Assert.Contains("effect Explosion", lines[hit + 1]);
-        Assert.Contains("effect Explosion at " + lines[clean].Substring(lines[clean].IndexOf("(")), lines[clean + 1]);
+        Assert.Equal(0, run.Count("clean distance: item 201"));
         var explosions = Shots(run).Where(l => l.Contains("ExplosionAttack")).ToArray();
-        Assert.Equal(2, explosions.Length);
-        Assert.All(explosions, l => Assert.Matches(@"damage=10,.*LifeTimeComponent\{.*cylinder r=1.5", l));
-        Assert.Equal(2, run.Count("sound CannonBoom"));
+        Assert.Matches(@"damage=10,.*LifeTimeComponent\{.*cylinder r=1.5", Assert.Single(explosions));
+        Assert.Equal(1, run.Count("sound CannonBoom"));
         Assert.Empty(Run.With<LifeTimeComponent>());
     }
 
