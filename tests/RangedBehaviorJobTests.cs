@@ -144,7 +144,7 @@ public class RangedBehaviorJobTests
         run.Seconds(1.1f);
         var lines = run.Lines;
         var hit = Array.FindIndex(lines, l => l.Contains("hit: attack entity"));
-        Assert.Contains("effect Explosion", lines[hit + 1]);
+        Assert.Contains("effect Explosion at (0.06, 1.50, 4.50)", lines[hit + 1]);
         Assert.Equal(0, run.Count("clean distance: item 201"));
         var explosions = Shots(run).Where(l => l.Contains("ExplosionAttack")).ToArray();
         Assert.Matches(@"damage=10,.*LifeTimeComponent\{.*cylinder r=1.5", Assert.Single(explosions));

@@ -73,6 +73,28 @@ namespace Unity.Physics
             return Origin + math.mul(Orientation, p) + grow;
         }
 
+        /// <summary>The point of the shape nearest a world point: the point itself when it lies inside.</summary>
+        public float3 Closest(float3 point)
+        {
+            if (Type == ColliderType.Sphere)
+                return math.length(point - Origin) <= Radius ? point : Origin + math.normalizesafe(point - Origin) * Radius;
+            var p = ToLocal(point - Origin);
+            if (Type == ColliderType.Box)
+                p = new float3(Math.Clamp(p.x, -HalfExtents.x, HalfExtents.x), Math.Clamp(p.y, -HalfExtents.y, HalfExtents.y),
+                    Math.Clamp(p.z, -HalfExtents.z, HalfExtents.z));
+            else
+            {
+                float radial = math.sqrt(p.x * p.x + p.y * p.y);
+                if (radial > Radius)
+                {
+                    p.x *= Radius / radial;
+                    p.y *= Radius / radial;
+                }
+                p.z = Math.Clamp(p.z, -HalfHeight, HalfHeight);
+            }
+            return Origin + math.mul(Orientation, p);
+        }
+
         /// <summary>First entry of the segment start..end into the shape; a segment starting inside does not hit.</summary>
         public bool Raycast(float3 start, float3 end, out float fraction, out float3 normal)
         {

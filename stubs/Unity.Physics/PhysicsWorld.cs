@@ -83,7 +83,7 @@ namespace Unity.Physics
                 allHits.Add(new DistanceHit
                 {
                     Distance = distance,
-                    Position = shape.Support(query.Origin - shape.Origin, 0f),
+                    Position = shape.Closest(query.Origin),
                     RigidBodyIndex = i,
                     Entity = body.Entity
                 });
