@@ -19,7 +19,7 @@ namespace NORDEVEX
                 var current = entityManager.GetComponentData<PhysicsCollider>(entity);
                 var geometry = current.Value.Value.Type == ColliderType.Cylinder
                     ? ((CylinderCollider*)current.ColliderPtr)->Geometry
-                    : new CylinderGeometry { Orientation = quaternion.AxisAngle(new float3(1f, 0f, 0f), math.PI * 0.5f), Height = 1f, SideCount = 16 };
+                    : new CylinderGeometry { Orientation = quaternion.AxisAngle(new float3(1f, 0f, 0f), math.PI * 0.5f), Height = 1f };
                 geometry.Radius = radius;
                 collider = CylinderCollider.Create(geometry, current.Value.Value.Filter);
                 _colliders.Add(radius, collider);

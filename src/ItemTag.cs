@@ -6,6 +6,5 @@ namespace NORDEVEX
     public class ItemTag
     {
         public int value;
-        public string name;
     }
 }

@@ -4,7 +4,7 @@ using System;
 namespace Unity.Entities
 {
     /// <summary>A reference to a value kept in unmanaged memory.</summary>
-    public unsafe struct BlobAssetReference<T> : IEquatable<BlobAssetReference<T>> where T : unmanaged
+    public unsafe struct BlobAssetReference<T> where T : unmanaged
     {
         internal T* m_Ptr;
 
@@ -23,10 +23,6 @@ namespace Unity.Entities
 
         // Stand-in only: takes a block allocated with NativeMemory (colliders build their blobs this way).
         internal static BlobAssetReference<T> FromPointer(void* ptr) => new BlobAssetReference<T> { m_Ptr = (T*)ptr };
-
-        public bool Equals(BlobAssetReference<T> other) => m_Ptr == other.m_Ptr;
-        public override bool Equals(object obj) => obj is BlobAssetReference<T> other && Equals(other);
-        public override int GetHashCode() => ((IntPtr)m_Ptr).GetHashCode();
     }
 
     /// <summary>Holds blob assets made during conversion; nothing to free in the stand-in.</summary>

@@ -3,7 +3,7 @@ using System;
 
 namespace Unity.Entities
 {
-    public struct ComponentType : IEquatable<ComponentType>
+    public struct ComponentType
     {
         public enum AccessMode { ReadWrite, ReadOnly, Exclude }
 
@@ -21,11 +21,6 @@ namespace Unity.Entities
 
         public Type GetManagedType() => m_Type;
 
-        public static bool operator ==(ComponentType a, ComponentType b) => a.m_Type == b.m_Type && a.AccessModeType == b.AccessModeType;
-        public static bool operator !=(ComponentType a, ComponentType b) => !(a == b);
-        public bool Equals(ComponentType other) => this == other;
-        public override bool Equals(object obj) => obj is ComponentType c && this == c;
-        public override int GetHashCode() => (m_Type?.GetHashCode() ?? 0) * 3 + (int)AccessModeType;
         public override string ToString() => AccessModeType == AccessMode.ReadWrite ? m_Type?.Name : $"{m_Type?.Name} [{AccessModeType}]";
     }
 }

@@ -17,13 +17,8 @@ namespace Unity.Entities
         }
 
         internal Store m_Store;
-        internal World m_World;
 
-        internal EntityManager(World world)
-        {
-            m_World = world;
-            m_Store = new Store();
-        }
+        internal EntityManager(Store store) => m_Store = store;
 
         public bool Exists(Entity entity) =>
             entity.Index >= 0 && entity.Index < m_Store.versions.Count && entity.Version > 0 &&

@@ -12,10 +12,9 @@ namespace Unity.Entities
     public class GameObjectConversionSettings
     {
         public World DestinationWorld;
-        public BlobAssetStore BlobAssetStore;
 
         public static GameObjectConversionSettings FromWorld(World destinationWorld, BlobAssetStore blobAssetStore) =>
-            new GameObjectConversionSettings { DestinationWorld = destinationWorld, BlobAssetStore = blobAssetStore };
+            new GameObjectConversionSettings { DestinationWorld = destinationWorld };
     }
 
     public class GameObjectConversionSystem

@@ -17,7 +17,7 @@ namespace Unity.Entities
         public World(string name)
         {
             Name = name;
-            EntityManager = new EntityManager(this);
+            EntityManager = new EntityManager(new EntityManager.Store());
         }
 
         public T GetExistingSystem<T>() where T : ComponentSystemBase => (T)GetExistingSystem(typeof(T));

@@ -7,8 +7,6 @@ namespace Unity.Physics
         public uint CollidesWith;
         public int GroupIndex;
 
-        public static readonly CollisionFilter Default = new CollisionFilter { BelongsTo = ~0u, CollidesWith = ~0u, GroupIndex = 0 };
-
         /// <summary>Same positive group always collides, same negative group never; else each must accept the other's layers.</summary>
         public static bool IsCollisionEnabled(CollisionFilter filterA, CollisionFilter filterB)
         {

@@ -96,43 +96,37 @@ namespace Unity.Physics
         }
 
         /// <summary>First entry of the segment start..end into the shape; a segment starting inside does not hit.</summary>
-        public bool Raycast(float3 start, float3 end, out float fraction, out float3 normal)
+        public bool Raycast(float3 start, float3 end, out float fraction)
         {
             var o = ToLocal(start - Origin);
             var d = ToLocal(end - start);
             float tIn = float.NegativeInfinity, tOut = float.PositiveInfinity;
-            var n = float3.zero;
             bool ok;
             if (Type == ColliderType.Sphere)
-                ok = Circle(o, d, Radius, new float3(1, 1, 1), ref tIn, ref tOut, ref n);
+                ok = Circle(o, d, Radius, new float3(1, 1, 1), ref tIn, ref tOut);
             else if (Type == ColliderType.Box)
-                ok = Slab(o.x, d.x, HalfExtents.x, new float3(1, 0, 0), ref tIn, ref tOut, ref n)
-                     && Slab(o.y, d.y, HalfExtents.y, new float3(0, 1, 0), ref tIn, ref tOut, ref n)
-                     && Slab(o.z, d.z, HalfExtents.z, new float3(0, 0, 1), ref tIn, ref tOut, ref n);
+                ok = Slab(o.x, d.x, HalfExtents.x, ref tIn, ref tOut)
+                     && Slab(o.y, d.y, HalfExtents.y, ref tIn, ref tOut)
+                     && Slab(o.z, d.z, HalfExtents.z, ref tIn, ref tOut);
             else
-                ok = Circle(o, d, Radius, new float3(1, 1, 0), ref tIn, ref tOut, ref n)
-                     && Slab(o.z, d.z, HalfHeight, new float3(0, 0, 1), ref tIn, ref tOut, ref n);
+                ok = Circle(o, d, Radius, new float3(1, 1, 0), ref tIn, ref tOut)
+                     && Slab(o.z, d.z, HalfHeight, ref tIn, ref tOut);
             fraction = tIn;
-            normal = math.mul(Orientation, n);
             return ok && tIn <= tOut && tIn >= 0f && tIn <= 1f;
         }
 
-        static bool Slab(float o, float d, float half, float3 axis, ref float tIn, ref float tOut, ref float3 n)
+        static bool Slab(float o, float d, float half, ref float tIn, ref float tOut)
         {
             if (MathF.Abs(d) < 1e-12f) return MathF.Abs(o) <= half;
             float t1 = (-half - o) / d, t2 = (half - o) / d;
             if (t1 > t2) (t1, t2) = (t2, t1);
-            if (t1 > tIn)
-            {
-                tIn = t1;
-                n = d > 0 ? -axis : axis;
-            }
+            tIn = MathF.Max(tIn, t1);
             tOut = MathF.Min(tOut, t2);
             return true;
         }
 
         // The quadric |mask * (o + t d)| = r: a sphere for mask (1,1,1), the side of a Z cylinder for (1,1,0).
-        static bool Circle(float3 o, float3 d, float r, float3 mask, ref float tIn, ref float tOut, ref float3 n)
+        static bool Circle(float3 o, float3 d, float r, float3 mask, ref float tIn, ref float tOut)
         {
             o *= mask;
             d *= mask;
@@ -141,11 +135,7 @@ namespace Unity.Physics
             float disc = b * b - 4f * a * c;
             if (disc < 0f) return false;
             float s = MathF.Sqrt(disc), t1 = (-b - s) / (2f * a), t2 = (-b + s) / (2f * a);
-            if (t1 > tIn)
-            {
-                tIn = t1;
-                n = math.normalizesafe(o + d * t1);
-            }
+            tIn = MathF.Max(tIn, t1);
             tOut = MathF.Min(tOut, t2);
             return true;
         }

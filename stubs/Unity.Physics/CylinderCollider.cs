@@ -12,7 +12,6 @@ namespace Unity.Physics
         public quaternion Orientation;
         public float Height;
         public float Radius;
-        public int SideCount;
     }
 
     [StructLayout(LayoutKind.Sequential)]

@@ -39,16 +39,14 @@ namespace Unity.Physics
                 var collider = (Collider*)body.Collider.GetUnsafePtr();
                 if (collider == null || !CollisionFilter.IsCollisionEnabled(input.Filter, collider->Filter)) continue;
                 var shape = ConvexShape.FromCollider(collider, body.WorldFromBody);
-                if (!shape.Raycast(input.Start, input.End, out var fraction, out var normal)) continue;
+                if (!shape.Raycast(input.Start, input.End, out var fraction)) continue;
                 if (found && fraction >= closestHit.Fraction) continue;
                 found = true;
                 closestHit = new RaycastHit
                 {
                     Fraction = fraction,
                     Position = input.Start + (input.End - input.Start) * fraction,
-                    SurfaceNormal = normal,
-                    RigidBodyIndex = i,
-                    Entity = body.Entity
+                    RigidBodyIndex = i
                 };
             }
             return found;
@@ -66,25 +64,10 @@ namespace Unity.Physics
                 if (collider == null || !CollisionFilter.IsCollisionEnabled(input.Collider->Filter, collider->Filter)) continue;
                 var shape = ConvexShape.FromCollider(collider, body.WorldFromBody);
                 if (!ConvexShape.Overlap(query, shape, input.MaxDistance)) continue;
-                float distance = 0f;
-                if (input.MaxDistance > 0f && !ConvexShape.Overlap(query, shape, 0f))
-                {
-                    // Smallest growth of the body that still touches the query shape.
-                    float low = 0f;
-                    distance = input.MaxDistance;
-                    for (int step = 0; step < 24; step++)
-                    {
-                        float mid = (low + distance) * 0.5f;
-                        if (ConvexShape.Overlap(query, shape, mid)) distance = mid;
-                        else low = mid;
-                    }
-                }
                 found = true;
                 allHits.Add(new DistanceHit
                 {
-                    Distance = distance,
                     Position = shape.Closest(query.Origin),
-                    RigidBodyIndex = i,
                     Entity = body.Entity
                 });
             }

@@ -15,9 +15,7 @@ namespace Unity.Physics
     {
         public float Fraction;
         public float3 Position;
-        public float3 SurfaceNormal;
         public int RigidBodyIndex;
-        public Entity Entity;
     }
 
     public unsafe struct ColliderDistanceInput
@@ -29,9 +27,7 @@ namespace Unity.Physics
 
     public struct DistanceHit
     {
-        public float Distance;
         public float3 Position;
-        public int RigidBodyIndex;
         public Entity Entity;
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<int, string> s_Names = new Dictionary<int, string>();
         private readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
-        [SerializeField] private float m_speed = 1f;
 
         // FNV-1a of the name: the same name always gives the same id.
         public static int StringToHash(string name)

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        [SerializeField] private float m_length;
-
         private AudioClip() { }
     }
 

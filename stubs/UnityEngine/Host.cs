@@ -9,14 +9,11 @@ namespace UnityEngine
 {
     public sealed class Host
     {
-        private readonly SetupLoader m_Loader;
-
         public int Frames { get; }
         public float TimeStep { get; }
 
-        private Host(SetupLoader loader, int frames, float timeStep)
+        private Host(int frames, float timeStep)
         {
-            m_Loader = loader;
             Frames = frames;
             TimeStep = timeStep;
         }
@@ -51,24 +48,23 @@ namespace UnityEngine
 
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             EngineState.Reset(sceneName);
-            Time.time = Time.unscaledTime = 0f;
-            Time.deltaTime = Time.unscaledDeltaTime = timeStep;
+            Time.time = 0f;
+            Time.deltaTime = timeStep;
             Time.frameCount = 0;
             Random.InitState(seed);
             DG.Tweening.DOTween.KillAll();
             SetupLoader.LoadReferencedAssemblies();
             Unity.Entities.DefaultWorldInitialization.Initialize("Default World");
 
-            var loader = new SetupLoader();
-            loader.Load(root);
-            return new Host(loader, frames, timeStep);
+            new SetupLoader().Load(root);
+            return new Host(frames, timeStep);
         }
 
         public void Step()
         {
             Time.frameCount++;
-            Time.deltaTime = Time.unscaledDeltaTime = TimeStep;
-            Time.time = Time.unscaledTime = (float)((double)Time.frameCount * TimeStep);
+            Time.deltaTime = TimeStep;
+            Time.time = (float)((double)Time.frameCount * TimeStep);
             EngineState.StartAndUpdate();
             EngineState.RunCoroutines();
             DG.Tweening.DOTween.HostUpdate(Time.deltaTime);

@@ -3,26 +3,20 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1 }
-
-    // Keeps its settings; Play and Stop log one line each. Nothing is simulated except how long it plays.
+    // Keeps its settings; Play logs one line. Nothing is simulated.
     public sealed class ParticleSystem : Component
     {
         [SerializeField] private float m_duration = 5f;
         [SerializeField] private bool m_playOnAwake = true;
-        [SerializeField] private MinMaxCurve m_startLifetime = new MinMaxCurve(5f);
-        [SerializeField] private MinMaxCurve m_startSize = new MinMaxCurve(1f);
+        [SerializeField] private MinMaxCurve m_startLifetime;
+        [SerializeField] private MinMaxCurve m_startSize;
         [SerializeField] private bool m_emissionEnabled = true;
-        private bool m_Playing;
-        private float m_PlayTime;
 
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
         public void Play(bool withChildren)
         {
-            m_Playing = true;
-            m_PlayTime = Time.time;
             Debug.Log("particles " + name + ": play");
             if (withChildren) ForChildren(p => p.Play(false));
         }
@@ -59,18 +53,7 @@ namespace UnityEngine
         [Serializable]
         public struct MinMaxCurve
         {
-            [SerializeField] private ParticleSystemCurveMode m_Mode;
-            [SerializeField] private float m_ConstantMin;
-            [SerializeField] private float m_ConstantMax;
-
-            public MinMaxCurve(float constant)
-            {
-                m_Mode = ParticleSystemCurveMode.Constant;
-                m_ConstantMin = constant;
-                m_ConstantMax = constant;
-            }
-
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve();
         }
     }
 }

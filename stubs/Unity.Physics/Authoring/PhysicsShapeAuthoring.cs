@@ -36,7 +36,7 @@ namespace Unity.Physics.Authoring
                 case ShapeType.Cylinder:
                     collider = CylinderCollider.Create(new CylinderGeometry
                     {
-                        Center = c, Orientation = quaternion.identity, Height = s.z, Radius = 0.5f * math.max(s.x, s.y), SideCount = 20
+                        Center = c, Orientation = quaternion.identity, Height = s.z, Radius = 0.5f * math.max(s.x, s.y)
                     }, filter);
                     break;
                 default:
