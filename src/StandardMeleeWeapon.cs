@@ -280,11 +280,11 @@ namespace NORDEVEX
 
             if(turnOffGameObject)
             {
-                // With a controller that handles visibility, the flag is passed through as given.
+                // With a controller that handles visibility, the controller hides its model.
                 // Otherwise the model object is deactivated.
                 if (useWeaponController && _weaponController.HandleWeaponVisiblity)
                 {
-                    _weaponController.SetWeaponVisibility(turnOffGameObject);
+                    _weaponController.SetWeaponVisibility(false);
                 }
                 else
                 {
@@ -486,6 +486,8 @@ namespace NORDEVEX
                 _attackTransform.localScale = _defaultScale;
             }
             _attackTransform.gameObject.SetActive(true);
+            if (useWeaponController && _weaponController.HandleWeaponVisiblity)
+                _weaponController.SetWeaponVisibility(true);
 
             _weaponMaterial.SetFloat(DissolveIntensityID, 1f);
         }
@@ -621,6 +623,8 @@ namespace NORDEVEX
                 _attackTransform.localScale = _defaultScale;
             }
             _attackTransform.gameObject.SetActive(true);
+            if (useWeaponController && _weaponController.HandleWeaponVisiblity)
+                _weaponController.SetWeaponVisibility(true);
 
             _weaponMaterial.SetFloat(DissolveIntensityID, 1f);
 

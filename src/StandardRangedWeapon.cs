@@ -786,6 +786,8 @@ namespace NORDEVEX
                         {
                             projectileComponent.targetEntity = Entity.Null;
                         }
+
+                        nearestTargets.Dispose();
                     }
 
                     entityManager.SetComponentData(procPoint.atkEn, attackComponent);

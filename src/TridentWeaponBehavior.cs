@@ -137,6 +137,8 @@ namespace NORDEVEX
             var world = World.DefaultGameObjectInjectionWorld;
             var em    = world.EntityManager;
             var count = 0;
+            // A later hit rebuilds the shared point list, so this attack keeps its own copy.
+            var spawnPoints = new List<Vector3>(points);
 
             Vector3 dir = -Vector3.up;
             Quaternion rot = Quaternion.identity;
@@ -154,7 +156,7 @@ namespace NORDEVEX
 
             // Placement can fail to find any valid point, for example near level edges, so nothing
             // is spawned in that case.
-            if (points.Count == 0)
+            if (spawnPoints.Count == 0)
             {
                 yield break;
             }
@@ -167,8 +169,8 @@ namespace NORDEVEX
                 time = pattern == TridentPattern.MoveUp ? uptimeInterval : duration / tridentAmount;
                 // Fewer points than tridentAmount is possible after failed attempts, so the extra
                 // tridents reuse the last point.
-                var index = ring > (points.Count - 1) ? points.Count - 1 : ring;
-                var pointPosition = points[index];
+                var index = ring > (spawnPoints.Count - 1) ? spawnPoints.Count - 1 : ring;
+                var pointPosition = spawnPoints[index];
                 if (pattern == TridentPattern.MoveUp)
                 {
                     MoveUpSetup(pointPosition, ref count, ref time, ref rot, ref spawnPosition);
@@ -285,9 +287,7 @@ namespace NORDEVEX
             var tridentHeights = randomHeigh ? Random.Range(tridentHeigh + heighJitter.x, tridentHeigh + heighJitter.y) : tridentHeigh;
             // Tridents within a wave appear together with no delay; only the last trident of a
             // wave waits uptimeInterval before the next wave is drawn.
-            if (count > 0)
-                time = 0;
-            else
+            if (count <= 0)
             {
                 count = GetRandomTridentSpawn();
                 if (audioBundle != null)
@@ -297,6 +297,8 @@ namespace NORDEVEX
             }
 
             count -= 1;
+            if (count > 0)
+                time = 0;
 
             Vector3 pos = position;
             var vfx = PoolManager.GetPool(vfxPortal).RetrieveObject(pos, Quaternion.identity, null);

@@ -93,7 +93,9 @@ public class MeleeJobTests
         run.Seconds(0.1f);
         // The controller's attack curve runs 0.1 up and 0.1 ahead of the slash curve all along.
         Assert.Equal(0.1414f, Vector3.Distance(controller.ModelTransform.position, weapon.AttackTransform.position), 3);
+        Assert.True(controller.ModelTransform.gameObject.activeSelf);
         Until(run, () => !weapon.IsInAction);
+        Assert.False(controller.ModelTransform.gameObject.activeSelf);
         Assert.False(Run.Entities.GetEnabled(weapon.AttackEntity));
         Assert.Equal(Vector3.zero, weapon.AttackTransform.localScale);
         run.Seconds(2f);
@@ -136,6 +138,11 @@ public class MeleeJobTests
         run.Seconds(0.04f);
         var spear = Run.Weapon<StandardMeleeWeapon>(401);
         Until(run, () => spear.AttackCount == 1);
+        // A second proc that finds no point off the level leaves the first attack's tridents be.
+        Until(run, () => Strikes(run, 401, "impactType=Trigger").Length > 0);
+        var behavior = spear.GetComponent<TridentWeaponBehavior>();
+        behavior.AttackTrigger(null, null);
+        behavior.ProcOnHit(new ProcPoint { position = new Vector3(100, 0, 100) });
         Until(run, () => !spear.IsInAction);
         run.Seconds(0.3f);
         Assert.True(run.Count("hit: attack entity " + spear.AttackEntity.Index + " on enemy") >= 2);
