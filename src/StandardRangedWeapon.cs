@@ -254,7 +254,7 @@ namespace NORDEVEX
                         return false;
                     }
 
-                    Target target = new Target((Vector3)targetNearScan.Value.position, targetNearScan.Value.entity);
+                    Target target = new Target(targetNearScan.Value.position, targetNearScan.Value.entity);
                     Unholster(true, target);
                     // The attack itself fires after the unholster blend, so activation reports
                     // success now.
@@ -269,14 +269,14 @@ namespace NORDEVEX
         private bool ActivateInner(bool autoFindTarget, Target manualTarget)
         {
             Vector3? attackPosition = null;
-            Entity attackEntity = Entity.Null;
+            Entity targetEntity = Entity.Null;
             if (autoFindTarget)
             {
                 // A live aim target is used once and then cleared.
                 if (_aimLiveTarget.HasValue)
                 {
                     attackPosition = _aimLiveTarget.Value.position;
-                    attackEntity = _aimLiveTarget.Value.entity;
+                    targetEntity = _aimLiveTarget.Value.entity;
                     ClearAim();
                 }
                 else
@@ -285,21 +285,21 @@ namespace NORDEVEX
                     var targetNearScan = _targetFinder.FindInitialTarget(currentPrioritySpotPriority, 0f, attackRange);
                     if (targetNearScan.HasValue)
                     {
-                        attackPosition = (Vector3)targetNearScan.Value.position;
-                        attackEntity = targetNearScan.Value.entity;
+                        attackPosition = targetNearScan.Value.position;
+                        targetEntity = targetNearScan.Value.entity;
                     }
                 }
             }
             else
             {
-                attackPosition = (Vector3)manualTarget.position;
-                attackEntity = manualTarget.entity;
+                attackPosition = manualTarget.position;
+                targetEntity = manualTarget.entity;
             }
 
             if (attackPosition.HasValue)
             {
                 var pos = attackPosition.Value;
-                var entity = attackEntity;
+                var entity = targetEntity;
                 // A proximity spot lasting one cooldown is registered at the aim point before the
                 // attack pattern is chosen.
                 _proximityProvider.AddProximitySpot(pos, 1.0f, 0, GetCooldown());
@@ -807,8 +807,8 @@ namespace NORDEVEX
                     // A single target is picked at random from up to five nearby ones. The 0.1
                     // inner radius comes from the call above.
                     var target = RGUtility.RandomTake(nearestTargets, 1, URandom.CreateSeeded())[0];
-                    var p1 = (float3)procPoint.position;
-                    var p4 = (float3)target.position;
+                    var p1 = procPoint.position;
+                    var p4 = target.position;
                     
                     SpawnProjectileBonus(1, p1, p4, target.entity, intervalExtraProjectilesBonusOnHit, extraProjectilesOnHitBonusSpawnPosJitter, extraProjectilesOnHitBonusJitter,
                         () =>
@@ -849,10 +849,10 @@ namespace NORDEVEX
                 cleanDistance = _statProvider.GetWeaponRange(WeaponData, _instancedItem.Rarity, _instancedItem) + bonusCleanDistance,
                 
                 t = 0f,
-                startPosition = (float3)spawnPosition,
-                p2 = (float3)points.point2,
-                p3 = (float3)points.point3,
-                targetPosition = (float3)targetPosition,
+                startPosition = spawnPosition,
+                p2 = points.point2,
+                p3 = points.point3,
+                targetPosition = targetPosition,
                 offsetRotate = projectileOffsetRotate,
                 orientAlongCurve = projectileOrbitType == ProjectileOrbitType.CurveObject,
                 
@@ -1026,11 +1026,11 @@ namespace NORDEVEX
                     // This rotates the target offset around the jittered spawn point, which tilts
                     // the shot without changing its length. For example, a yaw jitter of 5 degrees
                     // turns a 10 m aim by 5 degrees about the spawn point.
-                    Vector3 targetPosition2 = Quaternion.Euler(angleJitter.RandomJitter()) * (targetPosition - spawnPosition) + spawnPosition;
+                    Vector3 jitteredTargetPosition = Quaternion.Euler(angleJitter.RandomJitter()) * (targetPosition - spawnPosition) + spawnPosition;
                     // The hooks wrap each spawn individually, so any state they set is visible
                     // only while that one projectile's components are built.
                     hookIn?.Invoke();
-                    SpawnProjectile(targetEntity, spawnPosition, targetPosition2, i, bonusCount, false);
+                    SpawnProjectile(targetEntity, spawnPosition, jitteredTargetPosition, i, bonusCount, false);
                     hookOut?.Invoke();
                 }
             }).SetAutoKill(false);
@@ -1146,9 +1146,7 @@ namespace NORDEVEX
 
             var points = GetP2P3(weaponShotType.projectileCurveType, spawnPosition, targetPosition);
 
-            var direction = direct;
-            
-            var projectileComponent = CreateProjectileComponent(direction, spawnPosition, points, targetPosition, weaponShotType.projectileOffsetRotate, weaponShotType.projectileOrbitType, weaponShotType.projectileImpactType, weaponShotType.projectileOrbitType == ProjectileOrbitType.CurveObject);
+            var projectileComponent = CreateProjectileComponent(direct, spawnPosition, points, targetPosition, weaponShotType.projectileOffsetRotate, weaponShotType.projectileOrbitType, weaponShotType.projectileImpactType, weaponShotType.projectileOrbitType == ProjectileOrbitType.CurveObject);
             if (enableBounces)
             {
                 // Bounces are applied after the attack component is built, so they overwrite the
@@ -1462,22 +1460,22 @@ namespace NORDEVEX
             
             // This reads the full duration including loops, measured before the end callback is
             // appended. The callback takes no time, so the value stays correct.
-            var spinSeqTime = sequence.Duration(true);
+            var sequenceDuration = sequence.Duration(true);
             var cooldownTime = GetCooldown();
 
             if (weaponShotType.useSequenceTimeScaleMultiplier)
             {
-                spinSeqTime *= weaponShotType.sequenceTimeScaleMultiplier;
+                sequenceDuration *= weaponShotType.sequenceTimeScaleMultiplier;
             }
             
             // The sequence speeds up only when it would outlast the cooldown, and never slows
             // down. For example, a 1.2 s sequence with a 0.8 s cooldown gets a time scale of 1.5,
             // so it ends as the cooldown does. A 0.5 s sequence stays at 1.
-            var spinSpeed = spinSeqTime <= cooldownTime ? 1 : spinSeqTime / cooldownTime;
+            var sequenceTimeScale = sequenceDuration <= cooldownTime ? 1 : sequenceDuration / cooldownTime;
 
             if (!weaponShotType.noSequenceTimeScale)
             {
-                sequence.timeScale = spinSpeed;
+                sequence.timeScale = sequenceTimeScale;
             }
             // This is appended after the time scale is set. For unholster weapons the anchor and
             // weapon stay mounted and visible here, and only the action ends.
@@ -1507,8 +1505,7 @@ namespace NORDEVEX
                 return false;
             }
 
-            var rangedController = this.RangedWeaponController;
-            if (rangedController.IgnorePersistentAnchor)
+            if (RangedWeaponController.IgnorePersistentAnchor)
             {
                 return false;
             }
@@ -1587,8 +1584,7 @@ namespace NORDEVEX
 
             if (weaponTransform != null && _anchorHandle.HasValue)
             {
-                Vector3 targetPos = _anchorHandle.Value.transform.position;
-                weaponTransform.position = targetPos;
+                weaponTransform.position = _anchorHandle.Value.transform.position;
             }
         }
 
@@ -1626,11 +1622,10 @@ namespace NORDEVEX
             entityManager.SetComponentData(atkEntity, atkComponent);
 
             var points = GetP2P3(WeaponShot.ProjectileCurveType.Default, origin, targetPosition);
-            var direction = direct;
 
             // Thrown projectiles always use the Normal impact and are never locked to the ground,
             // whatever the shot configuration says.
-            var projectileComponent = CreateProjectileComponent(direction, origin, points, targetPosition, throwConfiguration.weaponOffsetRotate, throwConfiguration.projectileOrbitType, ImpactType.Normal, false);
+            var projectileComponent = CreateProjectileComponent(direct, origin, points, targetPosition, throwConfiguration.weaponOffsetRotate, throwConfiguration.projectileOrbitType, ImpactType.Normal, false);
             entityManager.SetComponentData(atkEntity, projectileComponent);
 
             if (entityManager.HasComponent<CompositeScale>(atkEntity))
@@ -1696,8 +1691,8 @@ namespace NORDEVEX
                 // This blends from the rolled up direction toward backward, by |angle|/90. For
                 // example, 45 degrees gives halfway, and 90 or more points straight back along
                 // ±axis.
-                var c = Vector3.Slerp(p2Direction, -axis * mod, Mathf.Clamp01(angleOffset / 90.0f));
-                var p2 = p1 + c * distanceP2;
+                var p2OffsetDirection = Vector3.Slerp(p2Direction, -axis * mod, Mathf.Clamp01(angleOffset / 90.0f));
+                var p2 = p1 + p2OffsetDirection * distanceP2;
                 // This scales the sum of the two points, not their midpoint, so 0.5 gives the
                 // midpoint.
                 var p3 = (p2 + p4) * weaponShotType.scaleP3Relative_P2_P4;
