@@ -87,9 +87,9 @@ namespace NORDEVEX
             Unity.Physics.RaycastHit hit = new Unity.Physics.RaycastHit();
             if (collisionWorld.CastRay(raycastInput, out hit))
             {
-                Entity e = physicsWorldSystem.PhysicsWorld.Bodies[hit.RigidBodyIndex].Entity;
+                Entity hitEntity = physicsWorldSystem.PhysicsWorld.Bodies[hit.RigidBodyIndex].Entity;
                 hitPos = hit.Position;
-                return e;
+                return hitEntity;
             }
 
             // Entity.Null means nothing was hit and hitPos stays zero.
@@ -166,10 +166,6 @@ namespace NORDEVEX
                     length);
             }
             
-            var statProvider = rangedWeapon.WeaponStatProvider;
-            var weaponData = rangedWeapon.WeaponData;
-            var item = rangedWeapon.InstancedItem;
-
 
             var attackComponent = rangedWeapon.CreateAttackComponent();
             attackComponent.impactType = ImpactType.Pierce;
@@ -207,8 +203,8 @@ namespace NORDEVEX
         private void SpawnBeamImpact(Vector3 sourcePosition, Vector3 targetPosition)
         {
             Quaternion rot = Quaternion.LookRotation((targetPosition - sourcePosition).ToPinnedY().normalized);
-            var obj=PoolManager.GetPool(impactPrefab).RetrieveObject(targetPosition, rot);
-            DelayedPoolManager.Instance.AddToPoolLater(obj, impactDuration);
+            var impactObject=PoolManager.GetPool(impactPrefab).RetrieveObject(targetPosition, rot);
+            DelayedPoolManager.Instance.AddToPoolLater(impactObject, impactDuration);
         }
     }
 }

@@ -571,20 +571,20 @@ namespace NORDEVEX
             {
                 data.useProcHandler = false;
                 data.statusEffectID = StatusEffectID.TakeMoreDmg;
-                var item = GetCurseStatusOnHitData();
-                data.chance = item.x;
-                data.value = item.y;
-                data.duration = item.z;
+                var curseData = GetCurseStatusOnHitData();
+                data.chance = curseData.x;
+                data.value = curseData.y;
+                data.duration = curseData.z;
                 data.indicatorParameter = 0;
             }
             else if (HaveLambStatus)
             {
                 data.useProcHandler = false;
                 data.statusEffectID = StatusEffectID.TakeLessDmg;
-                var item = GetLambStatusOnHitData();
-                data.chance = item.x;
-                data.value = item.y;
-                data.duration = item.z;
+                var lambData = GetLambStatusOnHitData();
+                data.chance = lambData.x;
+                data.value = lambData.y;
+                data.duration = lambData.z;
             }
             return data;
         }
@@ -641,7 +641,7 @@ namespace NORDEVEX
                 debuffValue = debuffValue < 0 ? 0 : debuffValue;
                 return new float3(result / 100f, debuffValue, debuffDuration);
             }
-            return (float3)0f;
+            return 0f;
         }
         public virtual float2 GetChanceGiveItemOnHit()
         {
@@ -698,7 +698,7 @@ namespace NORDEVEX
                 debuffValue = debuffValue < 0 ? 0 : debuffValue;
                 return new float3(result / 100f ,debuffValue, debuffDuration);
             }
-            return (float3)0f;
+            return 0f;
         }
 
         public virtual float GetChanceGivingGoldOnHit()
@@ -774,9 +774,9 @@ namespace NORDEVEX
                 // 0.75 is used when the weapon has no PROC_CHANCE entry for this rarity.
                 float chance = 0.75f;
                 
-                if (InventoryItemData.GetKeyedTieredValue(WeaponData.secondaryStats, _instancedItem.Rarity, ItemStatID.PROC_CHANCE, out float val))
+                if (InventoryItemData.GetKeyedTieredValue(WeaponData.secondaryStats, _instancedItem.Rarity, ItemStatID.PROC_CHANCE, out float procChance))
                 {
-                    chance = val;
+                    chance = procChance;
                 }
             
                 attackComp.hasProc = true;

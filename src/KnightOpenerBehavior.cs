@@ -83,11 +83,11 @@ namespace NORDEVEX{
             // Matches a pierce entry added on the previous frame for the same entity; entries from
             // other frames are not found.
             var delayActionKey = new DelayActionKey(cmd.entity, Time.frameCount - 1);
-            if (_delayActions.TryGetValue(delayActionKey, out DelayActionValue enabled)){
+            if (_delayActions.TryGetValue(delayActionKey, out DelayActionValue existingAction)){
                 // Replaces the pierce explosion with one at the marker entity, firing on the next
                 // Update with no delay.
-                enabled.remainingTime = -1f;
-                enabled.action = () =>{
+                existingAction.remainingTime = -1f;
+                existingAction.action = () =>{
                     // The marker position is read when the action runs, not when the event
                     // arrives.
                     var position = entityManager.GetComponentData<Translation>(cmd.indicatorEntity);

@@ -14,7 +14,6 @@ namespace NORDEVEX
         
         public override void Setup(StandardRangedWeapon rangedWeapon){
             base.Setup(rangedWeapon);
-            InventoryWeaponData weaponData = rangedWeapon.WeaponData;
         }
 
         public override void PostProcessProjectileComponent(ref ProjectileComponent projectileComponent){

@@ -631,7 +631,7 @@ namespace NORDEVEX
             var atkComp = CreateAttackComponent();
             atkComp.damage = _statProvider.GetWeaponDamage(_weaponData, _instancedItem.Rarity, _instancedItem);
             atkComp.force = _statProvider.GetWeaponKnockback(_weaponData, _instancedItem.Rarity);
-            atkComp.forceOrigin = (float3)Origin;
+            atkComp.forceOrigin = Origin;
             atkComp.critChance = _statProvider.GetWeaponCritChance(_weaponData, _instancedItem.Rarity, _instancedItem);
             atkComp.critModifier = _statProvider.GetWeaponCritModifier(_weaponData, _instancedItem.Rarity, _instancedItem);
 
@@ -928,7 +928,7 @@ namespace NORDEVEX
             var attackComp = CreateAttackComponent();
             attackComp.damage = _statProvider.GetWeaponDamage(_weaponData, _instancedItem.Rarity, _instancedItem);
             attackComp.force = _statProvider.GetWeaponKnockback(_weaponData, _instancedItem.Rarity);
-            attackComp.forceOrigin = (float3)Origin;
+            attackComp.forceOrigin = Origin;
             attackComp.critChance = _statProvider.GetWeaponCritChance(_weaponData, _instancedItem.Rarity, _instancedItem);
             attackComp.critModifier = _statProvider.GetWeaponCritModifier(_weaponData, _instancedItem.Rarity, _instancedItem);
 
@@ -1103,7 +1103,7 @@ namespace NORDEVEX
 
         public CachedSlashAttack CachedSlashAttackParam()
         {
-            var param = new CachedSlashAttack
+            return new CachedSlashAttack
             {
                 slashCurveCached = slashCurve,
                 slashLookAtCurveCached = slashLookAtCurve,
@@ -1112,8 +1112,6 @@ namespace NORDEVEX
                 trailPatternCached = TrailPattern.Slash,
                 curveConfigurationCached = curveConfiguration
             };
-
-            return param;
         }
 
         /// <summary>

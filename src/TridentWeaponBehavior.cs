@@ -222,18 +222,18 @@ namespace NORDEVEX
                 }
 
                 var point = RandomPointOnCircle(position);
-                var p     = point;
+                var groundPoint = point;
                 // The layout check is done at ground height, ignoring any height of the point.
-                p.y = 0;
-                if (!_levelLayoutProvider.IsWithinLevelLayout(p))
+                groundPoint.y = 0;
+                if (!_levelLayoutProvider.IsWithinLevelLayout(groundPoint))
                 {
                     continue;
                 }
 
                 var add                           = true;
-                foreach (var p2 in points)
+                foreach (var existingPoint in points)
                 {
-                    var distance = Vector3.Distance(p2, point);
+                    var distance = Vector3.Distance(existingPoint, point);
                     // Minimum spacing scales with size; with mindictNearby 1, localScale 4 and
                     // defaultScale 2, points must be at least 2 apart.
                     if (distance < mindictNearby * (localScale / defaultScale))
@@ -260,9 +260,7 @@ namespace NORDEVEX
             float x      = position.x + (radius * Mathf.Cos(angle));
             float z      = position.z + (radius * Mathf.Sin(angle));
 
-            Vector3 point = new Vector3(x, 0, z);
-
-            return point;
+            return new Vector3(x, 0, z);
         }
 
         void MoveDownSetUp(Vector3 dir, Vector3 position, ref Vector3 spawnPos, ref Quaternion rot)
@@ -383,12 +381,11 @@ namespace NORDEVEX
 
         LifeTimeComponent CreateLifeComp(float time)
         {
-            var keep = false;
             return new LifeTimeComponent
             {
                 lifetime = time,
                 totalLifetime = time,
-                keepAlive = keep
+                keepAlive = false
             };
         }
 
